@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+namespace CYDAREL
+{
+    public class BannerAd : MonoBehaviour
+    {
+        public static void RequestBanner()
+        {
+            
+        }
+    }
+}

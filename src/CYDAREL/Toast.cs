@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections;
+
+namespace CYDAREL
+{
+	public class Toast : MonoBehaviour 
+	{
+		private const float SHOW_TIME = 1.5f;
+		
+		public GameObject view;
+		public tk2dTextMesh message;
+		public ToastAutoAdjust autoAdjust;
+		
+		
+		private void Awake()
+		{
+			view.SetActive(false);
+		}
+		
+		
+		public void SetMessage(string msg)
+		{
+			message.text = msg;
+		}
+		
+		public void Show()
+		{
+			view.SetActive(true);
+			// Each Show starts a new timer; an earlier timer can still hide a message shown later.
+			StartCoroutine( _WaitAndHide() );
+		}
+		
+		private IEnumerator _WaitAndHide()
+		{
+			yield return new WaitForSeconds(SHOW_TIME);
+			view.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using com.valletec.huntingmon;
+
+/// <summary>
+/// A KpTimer is added alongside this component through RequireComponent.
+/// </summary>
+[RequireComponent(typeof(KpTimer))]
+public class FlyingItemGenerator : MonoBehaviour
+{
+}

@@ -1,0 +1,27 @@
+using System.Collections;
+
+using UnityEngine;
+
+using DG.Tweening;
+
+/// <summary>
+/// Subclasses supply the background coroutine; it runs on this component, so disabling the object
+/// stops it.
+/// </summary>
+public abstract class StageAnimationPlayer : MonoBehaviour
+{
+	public AudioClip bgm;
+
+	protected abstract IEnumerator BackgroundAnimation ();
+
+	public void PlayBGM ()
+	{
+		KpMusicPlayer.Instance.PlayMusic (bgm, true);
+	}
+
+	public void PlayBackgroundAnimation ()
+	{
+		print ("stage animation");
+		StartCoroutine (BackgroundAnimation ());
+	}
+}
