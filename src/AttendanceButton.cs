@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CYDAREL.Common;
 
 /// <summary>
 /// One calendar cell. It shows a reward's icon, day label and check mark, and an arrow on the cell

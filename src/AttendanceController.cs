@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using CYDAREL.Entity;
-using CYDAREL.Common;
 
 /// <summary>
 /// Daily attendance. Each calendar day, the player claims the reward for the next day in sequence,

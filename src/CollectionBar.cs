@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CYDAREL.Entity;
 
 /// <summary>
 /// Progress bar showing captured monsters against all monsters across every stage.

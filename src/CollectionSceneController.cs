@@ -84,7 +84,7 @@ public class CollectionSceneController : MonoBehaviour
 	{
         visit_count += 1;
 
-		SkippableInterstitialAd.SkipOrShow ("DEFAULT");
+		CYDAREL.SkippableInterstitialAd.SkipOrShow ("DEFAULT");
 		
 		GameConst.MakeConst ();
 		GameResourceManager.PreLoadStages ();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CYDAREL.Common;
 
 public class CompanyLogoDisplay : MonoBehaviour 
 {

@@ -1,4 +1,3 @@
-using com.valletec.huntingmon;
 using UnityEngine;
 using System.Collections;
 

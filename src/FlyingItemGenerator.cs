@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.valletec.huntingmon;
 
 /// <summary>
 /// A KpTimer is added alongside this component through RequireComponent.

@@ -1,4 +1,3 @@
-using CYDAREL.Entity;
 
 public class GameConst
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CYDAREL.Entity;
 
 /// <summary>
 /// Player inventory and progress kept in KpDB under fixed string keys. Changing a key orphans the

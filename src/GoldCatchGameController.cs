@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using UnityConstSlot;
 
 /// <summary>
 /// Runs the timed bonus round: pooled golds fall, touching one scores it, and missing none gives a

@@ -10,6 +10,7 @@ public class MonsterRank {
 	public const int ID_U = 2;
 	public const int ID_R = 3;
 	public const int ID_L = 4;
+	public const int RANK_COMMON = ID_C, RANK_UNCOMMON = ID_U, RANK_RARE = ID_R, RANK_LEGEND = ID_L;
 
 	public const int POWER_INC_PER_STAGE = 2;
 	/// <summary>

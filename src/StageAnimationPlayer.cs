@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using DG.Tweening;
 
 /// <summary>
 /// Subclasses supply the background coroutine; it runs on this component, so disabling the object

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using UnityConstSlot;
-using UnityConstSlot.Data;
 
 /// <summary>
 /// Plays the hatch ending: shakes, maybe an ad, breaks the egg, then shows the monster or item

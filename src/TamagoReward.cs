@@ -18,6 +18,9 @@ public class TamagoReward {
 	public const int ID_GOLD_M=10;
 	public const int ID_GOLD_BOX=11;
 	public const int ID_CH_OPTION=12;
+	public const int TAMAGO_REWARD_NORMAL_MON_ID=ID_MON_C, TAMAGO_REWARD_UNCOMMON_MON_ID=ID_MON_U, TAMAGO_REWARD_RARE_MON_ID=ID_MON_R, TAMAGO_REWARD_LEGEND_MON_ID=ID_MON_L;
+	public const int TAMAGO_REWARD_UPGRADE_ID=ID_ENCHANT_ST, TAMAGO_REWARD_EVOLUTION_ID=ID_EVO_PO, TAMAGO_REWARD_CANDY_ID=ID_DIGEST_PO, TAMAGO_REWARD_MISSILE_ID=ID_MISSILE;
+	public const int TAMAGO_REWARD_GOLD1_ID=ID_GOLD_S, TAMAGO_REWARD_GOLD2_ID=ID_GOLD_M, TAMAGO_REWARD_GOLD3_ID=ID_GOLD_BOX, TAMAGO_REWARD_SHOP_COUPON_ID=ID_CH_OPTION;
 	/// <summary>
 	/// Keys must match the reward_id passed to each constructor. preview_name is a fixed label only
 	/// surfaced through debugging_name, while the player sees reward_name.

@@ -21,7 +21,7 @@ namespace CYDAREL {
 			ZDatabase.instance.WriteEnc(key, val);
 		}
 
-		public static int ReadInt(string key, int default_val) {
+		public static int ReadInt(string key, int default_val = 0) {
 			return ZDatabase.instance.ReadEncInt(key, default_val);
 		}
 
