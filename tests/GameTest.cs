@@ -9,8 +9,12 @@ using UnityEngine;
 /// </summary>
 public abstract class GameTest
 {
+	/// <summary>The scene's root, inactive until Activate, so fields can be wired before the objects wake.</summary>
+	protected readonly GameObject Scene;
+
 	protected GameTest()
 	{
+		Engine.PrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-prefs-" + Environment.ProcessId + ".txt");
 		Engine.Reset();
 		UnityEngine.Random.InitState(1);
 		foreach (Type type in typeof(AppInfo).Assembly.GetTypes())
@@ -32,5 +36,80 @@ public abstract class GameTest
 				rerun.Invoke(null, null);
 			}
 		}
+		Scene = new GameObject("Scene");
+		Scene.SetActive(false);
+		Go(Scene, "Main Camera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
+	}
+
+	/// <summary>Wakes the scene and runs its first frame (Start).</summary>
+	protected static void Activate(GameObject root)
+	{
+		root.SetActive(true);
+		Engine.Step();
+	}
+
+	protected static GameObject Go(GameObject parent, string path)
+	{
+		GameObject go = parent;
+		foreach (string name in path.Split('/'))
+		{
+			Transform found = go.transform.Find(name);
+			if (found == null)
+			{
+				GameObject child = new GameObject(name);
+				child.transform.parent = go.transform;
+				found = child.transform;
+			}
+			go = found.gameObject;
+		}
+		return go;
+	}
+
+	protected static T Add<T>(GameObject parent, string path) where T : Component
+	{
+		return Go(parent, path).AddComponent<T>();
+	}
+
+	protected static tk2dTextMesh Text(GameObject parent, string path)
+	{
+		return Add<tk2dTextMesh>(parent, path);
+	}
+
+	/// <summary>A KpButton with its ButtonNameText child.</summary>
+	protected static KpButton Button(GameObject parent, string path)
+	{
+		GameObject go = Go(parent, path);
+		Text(go, "ButtonNameText");
+		return go.AddComponent<KpButton>();
+	}
+
+	protected static void Click(Component item)
+	{
+		item.GetComponent<tk2dUIItem>().SimulateClick();
+	}
+
+	/// <summary>The scene's default KpDialogBox (OK, or YES and NO).</summary>
+	protected static KpDialogBox DefaultDialog(GameObject parent)
+	{
+		GameObject go = Go(parent, "DefaultDialog");
+		KpDialogBox dialog = go.AddComponent<KpDialogBox>();
+		dialog.defaultDialog = true;
+		dialog.view = Go(go, "View");
+		dialog.titleText = Text(dialog.view, "Title");
+		dialog.messageText = Text(dialog.view, "Message");
+		dialog.yesButton = Button(dialog.view, "YesButton");
+		dialog.noButton = Button(dialog.view, "NoButton");
+		return dialog;
+	}
+
+	/// <summary>The scene's default KpToast.</summary>
+	protected static KpToast DefaultToast(GameObject parent)
+	{
+		GameObject go = Go(parent, "DefaultToast");
+		KpToast toast = go.AddComponent<KpToast>();
+		toast.defaultToast = true;
+		toast.view = Go(go, "View");
+		toast.messageText = Text(toast.view, "Message");
+		return toast;
 	}
 }
