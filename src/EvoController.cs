@@ -241,13 +241,13 @@ public class EvoController : MonoBehaviour {
 		// - 진화체 게임 DB 에 결과 저장하기.
 		WriteEvolutionResult(evolutionMonster);
 
-		// - 진화 몬스터로 화면 전환.
-		this.monsterViewController.ShowMonsterView(evolutionMonster);
-
 		// - 몬스터 통계
 		GA.API.Design.NewEvent("Evo:" + monster.monster_name);
 		// These events are reported with the pre-evolution monster's name and rank.
 		GA.API.Design.NewEvent("Evo:Rank" + monster.rank.short_name);
+
+		// - 진화 몬스터로 화면 전환.
+		this.monsterViewController.ShowMonsterView(evolutionMonster);
 	}
 
 	void WriteEvolutionResult(Monster evolutionMonster) {

@@ -495,6 +495,7 @@ public class CollectionSceneTests : GameTest
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.Equal(200, E.evoFinishFx.emitCount);
+		Assert.Contains("Evo:" + new Monster(1).monster_name, GA.Events);
 		Assert.Equal(1, Monster.GetCaptureCount(1001));
 		Assert.Equal(("Lv.max", "mon1001"), (V.levelText.text, V.monRectButton2.monsterImage.spriteName));
 		Assert.False(E.evoPotionButton.gameObject.activeSelf);
