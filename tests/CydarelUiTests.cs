@@ -132,16 +132,14 @@ public class CydarelUiTests : GameTest
 		Assert.Same(Camera.main.transform, shown.transform.parent);
 		Assert.False(shown.view.activeSelf);
 		shown.SetMessage("Saved\nagain");
-		shown.autoAdjust.Adjust();
-		Assert.Equal(0.4f, shown.autoAdjust.toastBox.scale.y, 3);
-		shown.autoAdjust.RevertToOriginSize();
-		Assert.Equal(1f, shown.autoAdjust.toastBox.scale.y, 3);
 
 		shown.Show();
+		Assert.Equal(0.4f, shown.autoAdjust.toastBox.scale.y, 3);
 		Engine.RunSeconds(1.4f);
 		Assert.True(shown.view.activeSelf);
 		Engine.RunSeconds(0.2f);
 		Assert.False(shown.view.activeSelf);
+		Assert.Equal(1f, shown.autoAdjust.toastBox.scale.y, 3);
 		Assert.Equal("Saved\nagain", shown.message.text);
 		Assert.Empty(Engine.Exceptions);
 	}

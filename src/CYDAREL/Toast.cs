@@ -26,6 +26,10 @@ namespace CYDAREL
 		public void Show()
 		{
 			view.SetActive(true);
+			if(autoAdjust != null)
+			{
+				autoAdjust.Adjust();
+			}
 			// Each Show starts a new timer; an earlier timer can still hide a message shown later.
 			StartCoroutine( _WaitAndHide() );
 		}
@@ -34,6 +38,10 @@ namespace CYDAREL
 		{
 			yield return new WaitForSeconds(SHOW_TIME);
 			view.SetActive(false);
+			if(autoAdjust != null)
+			{
+				autoAdjust.RevertToOriginSize();
+			}
 		}
 	}
 }
