@@ -316,4 +316,140 @@ public class TamagoSceneTests : TamagoSceneTest
 		Assert.Equal(3, Remain); // the new monster hits together now
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Theory]
+	[InlineData(0, 0, new float[] { 26, 22, 8, 1, 5, 3, 6, 9, 9, 7, 3, 1 })]
+	[InlineData(1, 0, new float[] { 25, 22, 8, 2, 5, 3, 6, 9, 9, 7, 3, 1 })]
+	[InlineData(2, 200, new float[] { 0, 0, 108.5f, 1, 5, 3, 6, 9, 9, 7, 3, 1 })]
+	[InlineData(3, 100, new float[] { 26, 22, 8, 1, 5, 3, 6, 9, 0, 0, 53.5f, 1 })]
+	public void RewardsAreDrawnByTheirWeightsAsPaidEquipmentOptionsMoveThem(int option, int enchant, float[] weights)
+	{
+		if (option != 0)
+		{
+			new Equipment(2).GiveOption(option);
+			new Equipment(2).enchant_level = enchant;
+		}
+		const int n = 5000;
+		int[] drawn = new int[13];
+		for (int i = 0; i < n; i++)
+			drawn[TamagoRewardManager.GetRandomReward(1, new Monster(1), false).reward_id]++;
+
+		float sum = 0;
+		foreach (float w in weights) sum += w;
+		for (int id = 1; id <= 12; id++)
+		{
+			double p = weights[id - 1] / sum, tolerance = 3 * Math.Sqrt(p * (1 - p) / n) + 0.002;
+			Assert.InRange(drawn[id] / (double)n, p - tolerance, p + tolerance);
+		}
+	}
+
+	static int[] Saves()
+	{
+		int captures = 0;
+		foreach (int id in Stage.stage_table[3].monster_id_list) captures += Monster.GetCaptureCount(id);
+		return new[] { captures, GameDB.EnchantStoneCount, GameDB.EvoPotionCount, GameDB.DigestPotionCount, GameDB.MissileCount, GameDB.ChangeOptionCouponCount, GameDB.GoldCount };
+	}
+
+	[Fact]
+	public void EachRoundWritesItsRewardWithGoldScaledByTheStage()
+	{
+		UnityEngine.Random.InitState(2);
+		int[] saveOf = { 0, 0, 0, 0, 0, 1, 2, 3, 4, 6, 6, 6, 5 }; // by reward id
+		var kinds = new System.Collections.Generic.SortedSet<int>();
+		Engine.FrameTime = 0.05f; // one frame per step of the ending's shake
+		for (int round = 0; round < 12; round++)
+		{
+			OpenTest(3, 1);
+			int[] before = Saves();
+			Tap();
+			int[] after = Saves();
+			Engine.RunSeconds(3f);
+			string sprite = Ctrl.endingPlayer.resultItemSprite.spriteName; // "rewardN" for items
+			int id = string.IsNullOrEmpty(sprite) ? 1 : int.Parse(sprite.Substring(6));
+			int gain = id == 9 ? 300 : id == 10 ? 1500 : id == 11 ? 3000 : 1;
+			for (int i = 0; i < before.Length; i++)
+				Assert.Equal(before[i] + (i == saveOf[id] ? gain : 0), after[i]);
+			kinds.Add(id);
+		}
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(new[] { 1, 7, 8, 9, 10, 11 }, kinds); // monsters, digest potions, missiles, the three golds
+	}
+
+	[Fact]
+	public void ATapHitsWithTheCaughtMonstersByLevelPlusTheBonusOfPetAndEquipment()
+	{
+		Monster.SetCaptureCount(2, 1);
+		new Monster(2).Level = 5;
+		Monster.SetCaptureCount(3, 1);
+		new Monster(3).Level = 10;
+		Monster.SetCaptureCount(41, 1);
+		Monster.PetId = 41; // a stage 7 pet: bonus hits of 1% of the stage's egg, 1% of the time
+		new Equipment(1).GiveOption(4); // bonus hits of 1%, 0.5% of the time + 0.5% per enchant level
+		new Equipment(1).enchant_level = 200;
+		Open(7);
+		Assert.Equal("ATK 7", Ctrl.userInformationBar.attackPowerText.text);
+
+		Tap();
+
+		Assert.Equal(100000 - 7 - 2000, Remain);
+		var texts = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 20; i++) texts.Add(GameResourceManager.hit_tmesh.Get(i).text);
+		Assert.Contains("7", texts);
+		Assert.Contains("bonus 2000", texts);
+		Assert.Equal(1, GameResourceManager.bonus_hit_fx.Get(0).playCount);
+	}
+
+	[Fact]
+	public void TheRemainingCountIsSavedPerStageOnLeavingAndResumedOnReturn()
+	{
+		Open(1);
+		Tap(); Tap(); Tap();
+		Click(Ctrl.collectionButton);
+		Assert.Equal(1, CollectionSceneController.load_target_stage_id);
+		Assert.Equal("TamagoScene", CollectionSceneController.prev_scene);
+		Engine.Step();
+		Assert.Equal("CollectionScene", Engine.LoadedScene);
+		Assert.Equal(997, GameDB.ReadRemainEggHitCount(1, -1));
+		Assert.Equal(-1, GameDB.ReadRemainEggHitCount(2, -1));
+
+		Open(2);
+		Assert.Equal(5000, Remain);
+		Tap();
+		Open(1);
+		Assert.Equal(997, Remain);
+		Assert.Equal("997", Hit.remainCountText.text);
+		Assert.Equal(0.997f, Hit.remainCountBar.Value, 3);
+		Assert.Equal(4999, GameDB.ReadRemainEggHitCount(2, -1));
+		Click(Ctrl.userInfoBarMonRect.button);
+		Assert.Equal(1, CollectionSceneController.load_target_mon_id);
+	}
+
+	[Fact]
+	public void OnlyAFreshPressOrASpacedRubOnTheZoneHitsAndNothingWhilePaused()
+	{
+		Open(1);
+		Engine.Step(4);
+		Vector2 zone = Screen(TouchZone);
+		EasyTouch.RaiseTouchDown(zone, Vector2.zero);
+		EasyTouch.RaiseTouchDown(zone, Vector2.zero); // held still
+		Assert.Equal(999, Remain);
+		EasyTouch.RaiseTouchDown(zone, new Vector2(5, 0)); // rubbed
+		EasyTouch.RaiseTouchDown(zone, new Vector2(5, 0)); // too soon
+		Assert.Equal(998, Remain);
+		Engine.Step(4);
+		EasyTouch.RaiseTouchDown(zone, new Vector2(0, 2)); // too short
+		Assert.Equal(998, Remain);
+		EasyTouch.RaiseTouchDown(zone, new Vector2(0, -5));
+		EasyTouch.RaiseTouchUp(zone);
+		Assert.Equal(997, Remain);
+
+		Tap(Screen(Ctrl.userInfoBarMonRect.gameObject));
+		Click(Menu.menuButton);
+		Tap();
+		Assert.Equal(997, Remain);
+		Click(Menu.closeButton);
+		Tap();
+		Assert.Equal(996, Remain);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
