@@ -65,9 +65,9 @@ public abstract class TamagoSceneTest : GameTest
 	}
 
 	/// <summary>A small round through the test-mode fields.</summary>
-	protected void OpenTest(int stage, int goal, int missiles = 0, int pet = 1)
+	protected void OpenTest(int stage, int goal, int pet = 1)
 	{
-		Open(stage, c => { c.test_mode = true; c.test_stage_id = stage; c.test_hit_count = goal; c.testMissileCount = missiles; c.test_pet_id = pet; });
+		Open(stage, c => { c.test_mode = true; c.test_stage_id = stage; c.test_hit_count = goal; c.test_pet_id = pet; });
 	}
 
 	protected static Vector2 Screen(GameObject go)
@@ -83,10 +83,9 @@ public abstract class TamagoSceneTest : GameTest
 		EasyTouch.RaiseTouchUp(at);
 	}
 
-	protected static GameObject At(GameObject go, float x, float y)
+	static void At(GameObject go, float x, float y)
 	{
 		go.transform.position = new Vector3(x, y, 0);
-		return go;
 	}
 
 	static KpButton Btn(GameObject parent, string path, float x, float y)
@@ -96,7 +95,7 @@ public abstract class TamagoSceneTest : GameTest
 		return button;
 	}
 
-	protected static AudioClip Clip(string name) { return new AudioClip(name); }
+	static AudioClip Clip(string name) { return new AudioClip(name); }
 
 	void Build()
 	{
@@ -194,6 +193,7 @@ public abstract class TamagoSceneTest : GameTest
 		FlyItemGen gen = Ctrl.flyItemGen = flyGo.AddComponent<FlyItemGen>();
 		gen.flyItemMotion = Add<FlyItemMotion>(flyGo, "Motion");
 		gen.flyItemMotion.flyItemImage = Add<KpTouchableImage>(flyGo, "Motion/FlyItemImage");
+		gen.flyItemMotion.flyItemImage.touchEnableOnAwake = false; // touchable while flying
 		gen.flyItemMotion.touchFx = Add<ParticleSystem>(flyGo, "Motion/TouchFx");
 		FlyItemEventHandle events = flyGo.AddComponent<FlyItemEventHandle>();
 		events.tamagoGame = Ctrl;
@@ -305,6 +305,7 @@ public class TamagoSceneTests : TamagoSceneTest
 		Assert.Equal("ATK 2", ending.monCongratuBox.atkText2.text);
 		Assert.Equal(CYDAREL.Lang.Get("MON" + caught) + " : " + CYDAREL.Lang.Get("GREET" + caught), ending.resultMessageTypeWriter.text_mesh.text);
 		Assert.Contains("NewMon:Day0", GA.Events);
+		Assert.False(Ctrl.flyItemGen.flyItemMotion.flyItemImage.TouchEnabled); // no flying items since the egg broke
 
 		Click(Ctrl.replayButton);
 		Assert.Equal(TamagoSceneController.GameStatus.TAMAGO_GAME, TamagoSceneController.GetGameStatus());
@@ -313,7 +314,12 @@ public class TamagoSceneTests : TamagoSceneTest
 		Assert.False(ending.endingView.activeSelf);
 		Assert.Equal(2, Ctrl.GetGamePlayCount());
 		Tap();
-		Assert.Equal(3, Remain); // the new monster hits together now
+		Tap();
+		Assert.Equal(1, Remain); // the new monster hits together now
+		Tap();
+		Assert.Equal(0, Remain);
+		Assert.Equal("0", Hit.remainCountText.text);
+		Assert.Equal(TamagoSceneController.GameStatus.ENDING, TamagoSceneController.GetGameStatus());
 		Assert.Empty(Engine.Exceptions);
 	}
 
