@@ -5,8 +5,12 @@ using UnityEngine;
  * 씬 이름으로 다음 씬을 읽는다.
  */
 public static class KpLevelLoader {
+	/// <summary>
+	/// Scenes are also left from a paused menu, so the next scene starts resumed.
+	/// </summary>
 	public static void Load(string sceneName) {
 		KpLog.DEPRECATED_Info("* Load scene : " + sceneName);
+		GameStatusManager.Resume();
 		Application.LoadLevel(sceneName);
 	}
 

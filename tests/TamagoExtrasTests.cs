@@ -247,6 +247,7 @@ public class TamagoExtrasTests : TamagoSceneTest
 		Click(Menu.mapButton);
 		Engine.Step();
 		Assert.Equal("MapScene", Engine.LoadedScene);
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
