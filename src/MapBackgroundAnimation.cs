@@ -17,6 +17,7 @@ public class MapBackgroundAnimation : MonoBehaviour {
      */
     void Start()
     {
+        StartCoroutine(Co_PlaySceneAnimation());
     }
 
     /**

@@ -77,6 +77,9 @@ public class MapSceneController : MonoBehaviour {
 
         // BGM
         KpMusicPlayer.Instance.PlayMusic(backgroundMusic, true);
+
+        // 공지
+        noticeBox.ShowNotice();
     }
 
     /**

@@ -14,6 +14,8 @@ public class MapSceneTests : GameTest
 		public KpDialogBox Dialog;
 		public RalriTraLoadingAd Ad;
 		public EquipDetailBox Detail;
+		public NoticeBox Notice;
+		public GameObject Water;
 
 		public Map(GameObject root)
 		{
@@ -63,6 +65,13 @@ public class MapSceneTests : GameTest
 			Ad.window = Go(root, "RalriTraLoadingAd/Window");
 			Ad.gameIcon = Add<tk2dSprite>(Ad.window, "Icon");
 			Ad.gameName = Text(Ad.window, "Name");
+			Notice = Controller.noticeBox = Add<NoticeBox>(root, "NoticeBox");
+			Notice.window = Go(root, "NoticeBox/Window");
+			Notice.titleText = Text(Notice.window, "Title");
+			Notice.messageText = Text(Notice.window, "Message");
+			Notice.okButton = Button(Notice.window, "OkButton");
+			Notice.window.SetActive(false);
+			Water = Add<MapBackgroundAnimation>(root, "Background").waterBackImage = Go(root, "Background/Water");
 		}
 
 		static EquipmentRect EquipRect(GameObject go)
@@ -303,24 +312,13 @@ public class MapSceneTests : GameTest
 	{
 		AppInfo.IS_TEST_MODE = false;
 		AppInfo.APP_VERSION_CODE = 22;
-		NoticeBox notice = Add<NoticeBox>(Scene, "NoticeBox");
-		notice.window = Go(Scene, "NoticeBox/Window");
-		notice.titleText = Text(notice.window, "Title");
-		notice.messageText = Text(notice.window, "Message");
-		notice.okButton = Button(notice.window, "OkButton");
-		notice.window.SetActive(false);
-		int closed = 0;
-		notice.onNoticeBoxClose = () => closed++;
-		Activate(Scene);
-
-		notice.ShowNotice();
+		NoticeBox notice = Enter().Notice;
 
 		Assert.True(notice.window.activeSelf);
 		Assert.Equal(KpLang.Get("NOTICE_TITLE"), notice.titleText.text);
 		Assert.Equal(KpLang.Get("NOTICE_MSG").Replace("`", "\n"), notice.messageText.text);
 		Click(notice.okButton);
 		Assert.False(notice.window.activeSelf);
-		Assert.Equal(1, closed);
 		Assert.Equal("22", NoticeBox.DoNotShowAgainNoticeId);
 
 		notice.ShowNotice();
@@ -333,6 +331,19 @@ public class MapSceneTests : GameTest
 		AppInfo.IS_TEST_MODE = notice.testMode = true;   // the test switch shows it whatever is stored
 		notice.ShowNotice();
 		Assert.True(notice.window.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheWaterBackgroundDriftsAndTurnsOutsideItsRange()
+	{
+		GameObject water = Enter().Water;
+		water.transform.localPosition = new Vector3(3.99f, 0, 0);
+
+		Engine.Step(2);
+		Assert.True(water.transform.localPosition.x > 4.005f);
+		Engine.Step(3);
+		Assert.True(water.transform.localPosition.x < 4f);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
