@@ -2,7 +2,7 @@
 // not the product's source. Plain: no ad service; ready once initialised, and every Show is reported as
 // Finished to the caller's callback at once.
 namespace UnityEngine.Advertisements {
-	public enum ShowResult { Failed, Skipped, Finished }
+	public enum ShowResult { Finished }
 
 	public class ShowOptions { public System.Action<ShowResult> resultCallback; }
 

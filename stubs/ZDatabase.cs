@@ -26,12 +26,10 @@ public class ZDatabase {
 	public void Write(string key, string val) { PlayerPrefs.SetString(key, val); }
 	public void Write(string key, int val) { PlayerPrefs.SetInt(key, val); }
 	public void Write(string key, float val) { PlayerPrefs.SetFloat(key, val); }
-	public void Write(string key, bool val) { PlayerPrefs.SetInt(key, val ? 1 : 0); }
 	public void Write(string key, Vector3 val) { PlayerPrefs.SetString(key, V(val)); }
 	public string ReadString(string key) { return PlayerPrefs.GetString(key, ""); }
 	public int ReadInt(string key, int def) { return PlayerPrefs.GetInt(key, def); }
 	public float ReadFloat(string key, float def) { return PlayerPrefs.GetFloat(key, def); }
-	public bool ReadBool(string key, bool def) { return PlayerPrefs.GetInt(key, def ? 1 : 0) != 0; }
 	public Vector3 ReadVector3(string key) { return ParseV(PlayerPrefs.GetString(key, "")); }
 
 	// Encrypted

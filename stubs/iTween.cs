@@ -5,8 +5,8 @@ using System.Collections;
 using UnityEngine;
 
 public class iTween {
-	public enum EaseType { linear, easeInCirc, easeOutQuad, easeOutQuint, easeOutBack, easeOutBounce }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { linear, easeInCirc, easeOutQuint, easeOutBack, easeOutBounce }
+	public enum LoopType { pingPong }
 
 	public static Hashtable Hash(params object[] args) {
 		var h = new Hashtable();

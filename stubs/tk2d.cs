@@ -85,28 +85,22 @@ public class tk2dUIProgressBar : MonoBehaviour {
 	public float Value { get { return _value; } set { _value = System.Math.Clamp(value, 0f, 1f); } }
 }
 
-public class tk2dSpriteAnimationClip {
-	public string name;
-	public tk2dSpriteAnimationClip(string name) { this.name = name; }
-}
+public class tk2dSpriteAnimationClip { }
 
 public class tk2dSpriteAnimator : MonoBehaviour {
 	public System.Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 	/// <summary>How long every clip plays before AnimationCompleted is called.</summary>
 	public float clipTime = 0.5f;
 	public tk2dSpriteAnimationClip CurrentClip;
-	public bool Playing;
 	int playId;
 	/// <summary>Starts the clip (replacing any playing one); AnimationCompleted(this, clip) follows after clipTime seconds.</summary>
 	public void Play(string clipName) {
-		CurrentClip = new tk2dSpriteAnimationClip(clipName);
-		Playing = true;
+		CurrentClip = new tk2dSpriteAnimationClip();
 		StartCoroutine(Run(++playId, CurrentClip));
 	}
 	IEnumerator Run(int id, tk2dSpriteAnimationClip clip) {
 		yield return new WaitForSeconds(clipTime);
 		if (id != playId) yield break;
-		Playing = false;
 		if (AnimationCompleted != null) AnimationCompleted(this, clip);
 	}
 }

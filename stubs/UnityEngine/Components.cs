@@ -6,14 +6,12 @@ namespace UnityEngine
 {
 	public class Sprite : Object
 	{
-		public Sprite() { }
 		public Sprite(string name) { this.name = name; }
 	}
 
 	public class AudioClip : Object
 	{
 		public float length = 1f;
-		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
 	}
 
@@ -22,9 +20,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Vector3 localSize = new Vector3(1, 1, 0);
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Engine.Abs(Vector3.Scale(transform.lossyScale, localSize))); } }
 	}
 
@@ -32,7 +27,6 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Sprite sprite;
-		public bool flipX, flipY;
 	}
 
 	public class Collider : Component
@@ -69,13 +63,8 @@ namespace UnityEngine
 	// Orthographic; the screen is Screen.width x Screen.height pixels, 2 * orthographicSize units high.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 4.8f;
-		public Color backgroundColor = Color.black;
-		public float depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 		public static Camera main
 		{
@@ -100,16 +89,9 @@ namespace UnityEngine
 	// Remembers what it was asked to do.
 	public class ParticleSystem : Component
 	{
-		public float startLifetime = 1f, duration = 1f;
-		public bool loop;
+		public float startLifetime = 1f;
 		public int playCount, emitCount;
-		bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; playCount++; }
-		public void Play(bool withChildren) { Play(); }
-		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void Clear() { }
+		public void Play() { playCount++; }
 		public void Emit(int count) { emitCount += count; }
 	}
 
@@ -117,16 +99,13 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip, lastPlayed;
-		public bool loop, mute, playOnAwake = true;
-		public float volume = 1f, pitch = 1f;
+		public bool loop;
 		public int playCount;
 		bool playing;
 		double startedAt;
 		public bool isPlaying { get { return playing && (loop || clip == null || Engine.unscaledTime - startedAt < clip.length); } }
 		public void Play() { playing = true; startedAt = Engine.unscaledTime; lastPlayed = clip; playCount++; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { lastPlayed = c; playCount++; }
 	}

@@ -21,20 +21,18 @@ namespace UnityEngine
 		// Exceptions thrown by scripts' messages and coroutines (also logged, as Unity does; the frame goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static List<string> GUILabels { get; private set; } = new List<string>();
-		public static List<string> GUIButtons { get; private set; } = new List<string>();
 		public static string LoadedScene { get { return Application.loadedLevelName; } }
-		public static bool QuitRequested;
 
 		public static void Reset()
 		{
 			foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentT == null) DestroyGameObject(go);
 			objects.Clear(); coroutines.Clear(); pendingDestroys.Clear();
 			resources.Clear(); blanks.Clear(); scenes.Clear();
-			scaledTime = unscaledTime = levelLoadTime = 0; timeScale = 1f; frameCount = 0; FrameTime = 1f / 30f;
+			scaledTime = unscaledTime = 0; timeScale = 1f; frameCount = 0; FrameTime = 1f / 30f;
 			keysThisFrame.Clear(); pendingKeys.Clear(); clickThisFrame = pendingClick = null;
-			GUILabels = new List<string>(); GUIButtons = new List<string>();
-			pendingScene = null; pendingOp = null; Application.loadedLevelName = "";
-			SystemLanguage = SystemLanguage.English; QuitRequested = false;
+			GUILabels = new List<string>();
+			pendingScene = null; Application.loadedLevelName = "";
+			SystemLanguage = SystemLanguage.English;
 			try { if (File.Exists(PrefsPath)) File.Delete(PrefsPath); } catch (IOException) { }
 			PlayerPrefs.Forget();
 			Log.Clear(); Exceptions.Clear();
@@ -63,16 +61,15 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static readonly Dictionary<string, Object> blanks = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		internal static double scaledTime, unscaledTime, levelLoadTime;
+		internal static double scaledTime, unscaledTime;
 		internal static float timeScale = 1f;
 		internal static int frameCount;
 		internal static HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>(), pendingKeys = new HashSet<KeyCode>();
 		internal static Vector2? clickThisFrame, pendingClick;
-		internal static List<string> guiLabelsDrawing = new List<string>(), guiButtonsDrawing = new List<string>();
+		internal static List<string> guiLabelsDrawing = new List<string>();
 		static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static string pendingScene;
-		static AsyncOperation pendingOp;
 
 		// ---- the frame ----
 		static void Frame()
@@ -83,13 +80,12 @@ namespace UnityEngine
 			keysThisFrame = pendingKeys; pendingKeys = new HashSet<KeyCode>();
 			clickThisFrame = pendingClick; pendingClick = null;
 			var live = Live();
-			foreach (var c in live) if (Due(c) && !c.started) { c.started = true; var r = Call(c, "Start"); if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null); }
+			foreach (var c in live) if (Due(c) && !c.started) { c.started = true; Call(c, "Start"); }
 			foreach (var c in live) if (Due(c) && c.started) Call(c, "Update");
 			AdvanceCoroutines();
-			foreach (var c in Live()) if (Due(c) && c.started) Call(c, "LateUpdate");
-			guiLabelsDrawing = new List<string>(); guiButtonsDrawing = new List<string>();
+			guiLabelsDrawing = new List<string>();
 			foreach (var c in Live()) if (Due(c)) Call(c, "OnGUI");
-			GUILabels = guiLabelsDrawing; GUIButtons = guiButtonsDrawing;
+			GUILabels = guiLabelsDrawing;
 			keysThisFrame = new HashSet<KeyCode>(); clickThisFrame = null;
 			EndOfFrame();
 		}
@@ -113,21 +109,19 @@ namespace UnityEngine
 				if (!obj.destroyed) DestroyNow(obj);
 			}
 			if (pendingScene == null) return;
-			string name = pendingScene; var op = pendingOp;
-			pendingScene = null; pendingOp = null;
+			string name = pendingScene;
+			pendingScene = null;
 			foreach (var go in objects.ToArray())
 				if (!go.destroyed && go.transform.parentT == null && !go.keepOnLoad && !go.isAsset) DestroyGameObject(go);
 			Application.loadedLevelName = name;
-			levelLoadTime = scaledTime;
 			if (scenes.TryGetValue(name, out var build)) build();
 			else Debug.LogWarning("Scene '" + name + "' has no builder registered");
-			op.finished = true;
 		}
 
 		internal static AsyncOperation RequestScene(string name)
 		{
 			pendingScene = name;
-			return pendingOp = new AsyncOperation();
+			return new AsyncOperation();
 		}
 
 		// ---- messages by reflection ----
@@ -165,12 +159,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); return null; }
 		}
 		static void Report(Exception e) { Exceptions.Add(e); Debug.LogException(e); }
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string name, float time)
-		{
-			yield return new WaitForSeconds(time);
-			var m = FindMethod(mb.GetType(), name, false);
-			if (m != null) Invoke(mb, m, null);
-		}
 
 		// ---- activation ----
 		internal static List<GameObject> Subtree(GameObject root, bool activeOnly)
@@ -214,7 +202,6 @@ namespace UnityEngine
 		internal static void QueueDestroy(Object obj, float t)
 		{
 			pendingDestroys.Add(new KeyValuePair<Object, double>(obj, t <= 0 ? double.MinValue : scaledTime + t));
-			if (obj is GameObject go) go.pendingDestroy = true;
 		}
 		internal static void DestroyNow(Object obj)
 		{
@@ -273,12 +260,9 @@ namespace UnityEngine
 			if (!more) { Finish(co); return; }
 			var y = co.routine.Current;
 			co.resumeFrame = frameCount + 1;
-			co.until = co.untilUnscaled = double.MinValue;
-			co.waitFor = null; co.waitOp = null;
+			co.until = double.MinValue;
+			co.waitFor = null;
 			if (y is WaitForSeconds w) co.until = scaledTime + w.seconds;
-			else if (y is WaitForSecondsRealtime wr) co.untilUnscaled = unscaledTime + wr.seconds;
-			else if (y is AsyncOperation op) co.waitOp = op;
-			else if (y is IEnumerator nested) y = StartCoroutine(co.owner, nested, null);
 			if (y is Coroutine inner && !inner.done) { co.waitFor = inner; inner.waiters.Add(co); }
 		}
 		static void Finish(Coroutine co)
@@ -304,15 +288,14 @@ namespace UnityEngine
 				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { Stop(co); continue; }
 				if (frameCount < co.resumeFrame) continue;
 				if (co.waitFor != null && !co.waitFor.done) continue;
-				if (co.waitOp != null && !co.waitOp.finished) continue;
-				if (scaledTime + 1e-7 < co.until || unscaledTime + 1e-7 < co.untilUnscaled) continue;
+				if (scaledTime + 1e-7 < co.until) continue;
 				co.waitFor = null;
 				Advance(co);
 			}
 		}
 
 		// ---- Instantiate ----
-		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent)
+		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -327,9 +310,7 @@ namespace UnityEngine
 			root.name = src.name + "(Clone)";
 			Transform s = src.transform, t = root.transform;
 			foreach (var kv in new List<KeyValuePair<object, object>>(map)) if (kv.Key is Component c && !(c is Transform)) CopyFields(c, kv.Value, typeof(Component), map);
-			if (parent != null) t.SetParent(parent, false);
 			if (pos.HasValue) { t.position = pos.Value; t.eulerAngles = rot.HasValue ? rot.Value.eulerAngles : Vector3.zero; }
-			else if (parent != null) { t.localPos = s.localPos; t.localEuler = s.localEuler; }
 			else { t.localPos = s.position; t.localEuler = s.eulerAngles; }
 			t.localScl = s.localScl;
 			if (src.selfActive) root.SetActive(true);
@@ -337,7 +318,7 @@ namespace UnityEngine
 		}
 		static GameObject CloneTree(GameObject src, GameObject parent, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name, parent != null && src.selfActive) { tag = src.tag, layer = src.layer };
+			var g = new GameObject(src.name, parent != null && src.selfActive);
 			map[src] = g; map[src.transform] = g.transform;
 			if (parent != null) {
 				g.transform.parentT = parent.transform; parent.transform.children.Add(g.transform);
