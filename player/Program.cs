@@ -14,8 +14,17 @@ public static class Program
 		Console.WriteLine("== consent window shown: " + LoadScene.Controller.adAssentWindow.activeSelf);
 
 		LoadScene.Controller.adAssentButton.GetComponent<tk2dUIItem>().SimulateClick();
+		int monstersLanded = 0;
 		for (int i = 0; i < 600 && Engine.LoadedScene != LoadScene.Controller.nextScene; i++)
+		{
 			Engine.Step();
+			int landed = 0;
+			foreach (GameObject mon in LoadScene.Trailer.droppingMonsters)
+				if (mon != null && mon.transform.GetChild(0).GetComponent<ParticleSystem>().playCount > 0)
+					landed++;
+			monstersLanded = Math.Max(monstersLanded, landed);
+		}
+		Console.WriteLine("== trailer played: company trailer, then " + monstersLanded + " monsters dropped with their effects");
 
 		Console.WriteLine("== log");
 		foreach (string line in Engine.Log)
