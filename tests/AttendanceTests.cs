@@ -20,16 +20,7 @@ public class AttendanceTests : GameTest
 
 	UserInformationBar Bar()
 	{
-		UserInformationBar b = Add<UserInformationBar>(Scene, "UserInformationBar");
-		b.monsterRect = Add<MonsterRect>(b.gameObject, "PetRect");
-		b.monsterRect.lvText = Text(b.monsterRect.gameObject, "Lv");
-		b.monsterRect.rectBackImage = Add<tk2dSprite>(b.monsterRect.gameObject, "Back");
-		b.monsterRect.rankLabelImage = Add<tk2dSprite>(b.monsterRect.gameObject, "Ribbon");
-		b.attackPowerText = Text(b.gameObject, "Atk");
-		b.goldText = Text(b.gameObject, "Gold");
-		b.gemText = Text(b.gameObject, "Gem");
-		b.enchantStoneText = Text(b.gameObject, "Stone");
-		b.chageOptionText = Text(b.gameObject, "Coupon");
+		UserInformationBar b = PlayerBar(Scene);
 		toast = DefaultToast(Scene);
 		return bar = b;
 	}

@@ -60,23 +60,6 @@ public class CollectionSceneTests : GameTest
 		Engine.RunSeconds(seconds);
 	}
 
-	static MonsterRect Rect(GameObject parent, string path)
-	{
-		KpButton button = Button(parent, path);
-		GameObject go = button.gameObject;
-		MonsterRect r = go.AddComponent<MonsterRect>();
-		r.button = button;
-		r.monsterImage = Add<tk2dSprite>(go, "Monster");
-		r.questionImage = Add<tk2dSprite>(go, "Question");
-		r.rankLabelImage = Add<tk2dSprite>(go, "Ribbon");
-		r.rectBackImage = Add<tk2dSprite>(go, "Back");
-		r.evoLabel = Go(go, "EvoLabel");
-		r.lvText = Text(go, "Lv");
-		r.countText = Text(go, "Count");
-		r.atkText = Text(go, "Atk");
-		return r;
-	}
-
 	static MonsterSpriteRenderer Renderer(GameObject parent, string path)
 	{
 		SpriteRenderer sprite = Add<SpriteRenderer>(parent, path);
@@ -115,7 +98,7 @@ public class CollectionSceneTests : GameTest
 		C.evoCollectionButtonImage = Add<tk2dSprite>(view, "EvoCollectionButton/Image");
 		C.monsterRects = new MonsterRect[10];
 		for (int i = 0; i < 10; i++)
-			C.monsterRects[i] = Rect(view, "MonsterRects/Rect" + i);
+			C.monsterRects[i] = MonRect(view, "MonsterRects/Rect" + i);
 
 		V = Add<MonsterViewController>(root, "Scripts/MonsterViewController");
 		F = Add<FoodController>(root, "Scripts/FoodController");
@@ -127,8 +110,8 @@ public class CollectionSceneTests : GameTest
 		V.digestController = D;
 		V.evoController = E;
 		GameObject mv = V.monsterView = Go(root, "MonsterView");
-		V.monRectButton1 = Rect(mv, "MonRect1");
-		V.monRectButton2 = Rect(mv, "MonRect2");
+		V.monRectButton1 = MonRect(mv, "MonRect1");
+		V.monRectButton2 = MonRect(mv, "MonRect2");
 		V.monSpriteRener = Renderer(mv, "Monster");
 		V.evoMonSpriteRender = Renderer(mv, "EvoMonster");
 		V.levelBar = Add<tk2dUIProgressBar>(mv, "LevelBar");
@@ -138,15 +121,7 @@ public class CollectionSceneTests : GameTest
 		V.monCountText = Text(mv, "Count");
 		V.equipRects = new EquipmentRect[Equipment.TOTAL_EQ_CNT];
 		for (int i = 0; i < V.equipRects.Length; i++)
-		{
-			KpButton button = Button(mv, "Equip" + i);
-			EquipmentRect e = V.equipRects[i] = button.gameObject.AddComponent<EquipmentRect>();
-			e.button = button;
-			e.enchantLevelText = Text(button.gameObject, "Enchant");
-			e.equipImageContainer = Go(button.gameObject, "Container");
-			e.equipmentImage = Add<tk2dSprite>(e.equipImageContainer, "Image");
-			e.noneIcon = Go(button.gameObject, "None");
-		}
+			V.equipRects[i] = EquipRect(mv, "Equip" + i);
 		V.equipDetailBox = DefaultDialog(Go(mv, "EquipDetail"));
 		V.equipDetailBox.defaultDialog = false;
 		V.equipDetailBox.contentImage = Add<tk2dSprite>(V.equipDetailBox.view, "Image");

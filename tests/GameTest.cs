@@ -88,6 +88,51 @@ public abstract class GameTest
 		item.GetComponent<tk2dUIItem>().SimulateClick();
 	}
 
+	/// <summary>A MonsterRect with its pictures, texts and button.</summary>
+	protected static MonsterRect MonRect(GameObject parent, string path)
+	{
+		GameObject go = Go(parent, path);
+		MonsterRect rect = go.AddComponent<MonsterRect>();
+		rect.monsterImage = Add<tk2dSprite>(go, "Monster");
+		rect.questionImage = Add<tk2dSprite>(go, "Question");
+		rect.rankLabelImage = Add<tk2dSprite>(go, "Ribbon");
+		rect.rectBackImage = Add<tk2dSprite>(go, "Back");
+		rect.evoLabel = Go(go, "EvoLabel");
+		rect.lvText = Text(go, "Lv");
+		rect.countText = Text(go, "Count");
+		rect.atkText = Text(go, "Atk");
+		rect.button = Button(go, "Button");
+		return rect;
+	}
+
+	/// <summary>An EquipmentRect with its picture in a container, level text, none icon and button.</summary>
+	protected static EquipmentRect EquipRect(GameObject parent, string path)
+	{
+		GameObject go = Go(parent, path);
+		EquipmentRect rect = go.AddComponent<EquipmentRect>();
+		rect.enchantLevelText = Text(go, "EnchantLevel");
+		rect.equipImageContainer = Go(go, "Container");
+		rect.equipmentImage = Add<tk2dSprite>(go, "Container/Image");
+		rect.noneIcon = Go(go, "NoneIcon");
+		rect.button = Button(go, "Button");
+		return rect;
+	}
+
+	/// <summary>The player bar: the pet's rect, the money texts and the three equipment rects.</summary>
+	protected static UserInformationBar PlayerBar(GameObject parent)
+	{
+		GameObject go = Go(parent, "UserInformationBar");
+		UserInformationBar bar = go.AddComponent<UserInformationBar>();
+		bar.monsterRect = MonRect(go, "PetRect");
+		bar.attackPowerText = Text(go, "Atk");
+		bar.goldText = Text(go, "Gold");
+		bar.gemText = Text(go, "Gem");
+		bar.enchantStoneText = Text(go, "Stone");
+		bar.chageOptionText = Text(go, "Coupon");
+		bar.equip_rects = new[] { EquipRect(go, "Equip1"), EquipRect(go, "Equip2"), EquipRect(go, "Equip3") };
+		return bar;
+	}
+
 	/// <summary>The scene's default KpDialogBox (OK, or YES and NO).</summary>
 	protected static KpDialogBox DefaultDialog(GameObject parent)
 	{

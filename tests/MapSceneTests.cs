@@ -24,25 +24,12 @@ public class MapSceneTests : GameTest
 			Controller.collectionBar = Add<tk2dUIProgressBar>(root, "CollectionBar");
 			Controller.collectionBarText = Text(root, "CollectionBar/Text");
 			Controller.collectionBtn = Button(root, "CollectionButton");
-			Bar = Controller.userInformationBar = Add<UserInformationBar>(root, "UserInformationBar");
-			Bar.goldText = Text(root, "UserInformationBar/Gold");
-			Bar.gemText = Text(root, "UserInformationBar/Gem");
-			Bar.enchantStoneText = Text(root, "UserInformationBar/Stone");
-			Bar.chageOptionText = Text(root, "UserInformationBar/Coupon");
-			Bar.attackPowerText = Text(root, "UserInformationBar/Atk");
-			GameObject pet = Go(root, "UserInformationBar/PetRect");
-			Bar.monsterRect = Controller.petRectButton = pet.AddComponent<MonsterRect>();
-			Bar.monsterRect.lvText = Text(pet, "Lv");
-			Bar.monsterRect.rectBackImage = Add<tk2dSprite>(pet, "Back");
-			Bar.monsterRect.rankLabelImage = Add<tk2dSprite>(pet, "Ribbon");
-			Bar.monsterRect.button = Button(pet, "Button");
-			Bar.equip_rects = new EquipmentRect[3];
-			for (int i = 0; i < 3; i++)
-				Bar.equip_rects[i] = EquipRect(Go(root, "UserInformationBar/Equip" + (i + 1)));
+			Bar = Controller.userInformationBar = PlayerBar(root);
+			Controller.petRectButton = Bar.monsterRect;
 			Detail = Bar.equipDetailBox = Add<EquipDetailBox>(root, "EquipDetailBox");
 			Detail.window = Go(root, "EquipDetailBox/Window");
 			Detail.window.SetActive(false);
-			Detail.equipRect = EquipRect(Go(Detail.window, "EquipRect"));
+			Detail.equipRect = EquipRect(Detail.window, "EquipRect");
 			Detail.equipDesc = Text(Detail.window, "Desc");
 			Detail.shopBtn = Button(Detail.window, "ShopButton");
 			Detail.optChangeBtn = Button(Detail.window, "OptionChangeButton");
@@ -72,17 +59,6 @@ public class MapSceneTests : GameTest
 			Notice.okButton = Button(Notice.window, "OkButton");
 			Notice.window.SetActive(false);
 			Water = Add<MapBackgroundAnimation>(root, "Background").waterBackImage = Go(root, "Background/Water");
-		}
-
-		static EquipmentRect EquipRect(GameObject go)
-		{
-			EquipmentRect rect = go.AddComponent<EquipmentRect>();
-			rect.enchantLevelText = Text(go, "EnchantLevel");
-			rect.equipImageContainer = Go(go, "Container");
-			rect.equipmentImage = Add<tk2dSprite>(go, "Container/Image");
-			rect.noneIcon = Go(go, "NoneIcon");
-			rect.button = Button(go, "Button");
-			return rect;
 		}
 
 		public GameObject Child(int stage, string path) { return Stages[stage - 1].transform.Find(path).gameObject; }

@@ -15,44 +15,6 @@ public class ShopSmithyTests : GameTest
 	// ---- scene builders ----
 	static tk2dSprite Sprite(GameObject parent, string path) { return Add<tk2dSprite>(parent, path); }
 
-	static EquipmentRect EquipRect(GameObject parent, string path)
-	{
-		EquipmentRect rect = Add<EquipmentRect>(parent, path);
-		rect.enchantLevelText = Text(rect.gameObject, "EnchantLevel");
-		rect.equipImageContainer = Sprite(rect.gameObject, "Container").gameObject;
-		rect.equipmentImage = Sprite(rect.equipImageContainer, "Image");
-		rect.noneIcon = Go(rect.gameObject, "None");
-		return rect;
-	}
-
-	static MonsterRect MonRect(GameObject parent, string path)
-	{
-		MonsterRect rect = Add<MonsterRect>(parent, path);
-		rect.monsterImage = Sprite(rect.gameObject, "Monster");
-		rect.questionImage = Sprite(rect.gameObject, "Question");
-		rect.rankLabelImage = Sprite(rect.gameObject, "Ribbon");
-		rect.rectBackImage = Sprite(rect.gameObject, "Back");
-		rect.lvText = Text(rect.gameObject, "Lv");
-		rect.atkText = Text(rect.gameObject, "Atk");
-		rect.button = Button(rect.gameObject, "Button");
-		return rect;
-	}
-
-	/// <summary>The player bar (its equipment detail box is only opened by a click these tests do not make).</summary>
-	UserInformationBar Bar()
-	{
-		GameObject go = Go(Scene, "UserInformationBar");
-		UserInformationBar bar = go.AddComponent<UserInformationBar>();
-		bar.monsterRect = MonRect(go, "Pet");
-		bar.attackPowerText = Text(go, "Atk");
-		bar.goldText = Text(go, "Gold");
-		bar.gemText = Text(go, "Gem");
-		bar.enchantStoneText = Text(go, "Stone");
-		bar.chageOptionText = Text(go, "Coupon");
-		bar.equip_rects = new[] { EquipRect(go, "Equip1"), EquipRect(go, "Equip2"), EquipRect(go, "Equip3") };
-		return bar;
-	}
-
 	SimpleOkDialogBox OkDialog()
 	{
 		SimpleOkDialogBox ok = Add<SimpleOkDialogBox>(Scene, "OkDialog");
@@ -82,7 +44,7 @@ public class ShopSmithyTests : GameTest
 	void BuildShop()
 	{
 		shop = Add<ShopSceneController>(Scene, "ShopSceneController");
-		shop.userInformationBar = Bar();
+		shop.userInformationBar = PlayerBar(Scene);
 		shop.petMonsterRect = MonRect(Scene, "PetRect");
 		// Equipment slots carry a price of their own (100) that the game must ignore.
 		shop.shopItemButtons = new[] { Slot(0, Item.ENCHANT_STONE, Pay.GOLD, 1000, 10), Slot(1, Item.CHANGE_OPTION_COUPON, Pay.GEM, 30, 1),
@@ -108,7 +70,7 @@ public class ShopSmithyTests : GameTest
 	void BuildSmithy()
 	{
 		smithy = Add<SmithySceneController>(Scene, "SmithySceneController");
-		smithy.userInformationBar = Bar();
+		smithy.userInformationBar = PlayerBar(Scene);
 		smithy.equipmentUIpetImage = Sprite(Scene, "EquipmentUI/Pet");
 		smithy.equipmentButtons = new SmithyEquipmentSelectButton[3];
 		for (int i = 0; i < 3; i++)

@@ -105,29 +105,9 @@ public abstract class TamagoSceneTest : GameTest
 		Ctrl = Add<TamagoSceneController>(root, "GameController");
 
 		// the player bar, at the top
-		GameObject barGo = Go(root, "UserInformationBar");
-		UserInformationBar bar = barGo.AddComponent<UserInformationBar>();
-		MonsterRect monRect = Add<MonsterRect>(barGo, "MonsterRect");
-		monRect.monsterImage = Add<tk2dSprite>(barGo, "MonsterRect/MonsterImage");
-		monRect.rectBackImage = Add<tk2dSprite>(barGo, "MonsterRect/RectBack");
-		monRect.rankLabelImage = Add<tk2dSprite>(barGo, "MonsterRect/RankLabel");
-		monRect.lvText = Text(barGo, "MonsterRect/LvText");
-		monRect.button = Button(barGo, "MonsterRect/Button");
-		bar.monsterRect = Ctrl.userInfoBarMonRect = monRect;
-		bar.attackPowerText = Text(barGo, "AttackPowerText");
-		bar.goldText = Text(barGo, "GoldText");
-		bar.gemText = Text(barGo, "GemText");
-		bar.enchantStoneText = Text(barGo, "EnchantStoneText");
-		bar.chageOptionText = Text(barGo, "ChangeOptionText");
-		bar.equip_rects = new EquipmentRect[3];
-		for (int i = 0; i < 3; i++)
-		{
-			EquipmentRect rect = bar.equip_rects[i] = Add<EquipmentRect>(barGo, "Equip" + (i + 1));
-			rect.enchantLevelText = Text(rect.gameObject, "EnchantLevelText");
-			rect.equipImageContainer = Add<tk2dSprite>(rect.gameObject, "Container").gameObject;
-			rect.equipmentImage = Add<tk2dSprite>(rect.gameObject, "Container/Image");
-			rect.noneIcon = Go(rect.gameObject, "NoneIcon");
-		}
+		UserInformationBar bar = PlayerBar(root);
+		GameObject barGo = bar.gameObject;
+		Ctrl.userInfoBarMonRect = bar.monsterRect;
 		Ctrl.userInformationBar = bar;
 		At(barGo, 0, 4.3f);
 
