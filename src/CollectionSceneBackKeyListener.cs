@@ -24,6 +24,7 @@ public class CollectionSceneBackKeyListener : MonoBehaviour
 			if (openedWindow != null) {
 				openedWindow.SetActive (false);
 				KpWindowOpenListener.RemoveWindow (openedWindow);
+				GameStatusManager.Resume ();
 			} else {
 				DoHandle ();
 			}

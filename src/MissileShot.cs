@@ -32,15 +32,15 @@ public class MissileShot : MonoBehaviour
 
 	void _OnAnimationComplete()
 	{
-		// The egg is hit only if the round is still running, since the animation may end after the
-		// game moved on.
-		if(TamagoSceneController.GetGameStatus() == TamagoSceneController.GameStatus.TAMAGO_GAME)
-			eggHitHandle.HitEgg(MissilePower, 0, Vector3.zero, false);
-
 		if(onShotComplete != null)
 		{ 
 			onShotComplete();
 		}
+
+		// The egg is hit only if the round is still running, since the animation may end after the
+		// game moved on.
+		if(TamagoSceneController.GetGameStatus() == TamagoSceneController.GameStatus.TAMAGO_GAME)
+			eggHitHandle.HitEgg(MissilePower, 0, Vector3.zero, false);
 	}
 
 	void _ApplySpecialOption(Monster pet)

@@ -306,8 +306,8 @@ public class TamagoSceneController : MonoBehaviour {
 		// The status is checked again because the round may have ended or moved to GOLD_GAME
 		// during the animation. The button is refreshed either way.
 		if (game_status == GameStatus.TAMAGO_GAME) {
-			eggHitHandler.HitEgg(MissilePower, 0, Vector3.zero, false);
 			flyItemGen.StartGen();
+			eggHitHandler.HitEgg(MissilePower, 0, Vector3.zero, false);
 		}
 	}
 

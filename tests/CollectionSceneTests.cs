@@ -515,6 +515,16 @@ public class CollectionSceneTests : GameTest
 		Assert.False(Eat.view.activeSelf);
 		Assert.True(V.monsterView.activeSelf);
 
+		Click(F.foodButton);
+		Click(Eat.yesButton);
+		Assert.Equal(L("NOT_ENOUGH_GOLD_MSG"), Dialog.Message);
+		Assert.Equal(0f, Time.timeScale);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Step();
+		Assert.False(Dialog.view.activeSelf);
+		Assert.False(GameStatusManager.IsPaused());
+		Assert.Equal(1f, Time.timeScale); // time runs again
+
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Step();
 		Assert.False(V.monsterView.activeSelf);

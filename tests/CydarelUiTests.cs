@@ -141,6 +141,12 @@ public class CydarelUiTests : GameTest
 		Assert.False(shown.view.activeSelf);
 		Assert.Equal(1f, shown.autoAdjust.toastBox.scale.y, 3);
 		Assert.Equal("Saved\nagain", shown.message.text);
+
+		shown.SetMessage("");
+		shown.Show();
+		shown.SetMessage("Saved\nagain");
+		shown.Show();
+		Assert.Equal(0.4f, shown.autoAdjust.toastBox.scale.y, 3); // fitted from the box's own size, not the empty toast's
 		Assert.Empty(Engine.Exceptions);
 	}
 

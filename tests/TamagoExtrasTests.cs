@@ -74,6 +74,24 @@ public class TamagoExtrasTests : TamagoSceneTest
 		Assert.Equal(1 + 5, sound.playCount); // the button's, then the missile's
 		Engine.RunSeconds(1.1f);
 		Assert.False(anim.powerText.gameObject.activeSelf);
+
+		// a missile that hatches the egg, by the button and then flying: no items fly over the ending, and the egg pays once
+		int Captures() { int n = 0; foreach (int id in Stage.stage_table[1].monster_id_list) n += Monster.GetCaptureCount(id); return n; }
+		foreach (bool flying in new[] { false, true })
+		{
+			UnityEngine.Random.InitState(5); // draws a monster
+			Open(1, c => { c.test_mode = true; c.test_stage_id = 1; c.test_hit_count = 100; c.test_pet_id = 1; c.testMissileCount = 1; });
+			while (Remain > Ctrl.MissilePower) Tap();
+			int caught = Captures();
+			Ctrl.flyItemGen.testOnlyGen = true;
+			Ctrl.flyItemGen.testOnlyGenFlyItemIDX = 1; // an item at every turn
+			if (flying) TouchFlyingItem(1); else Click(Ctrl.missileButton);
+			Engine.RunSeconds(1.6f);
+			Assert.Equal(TamagoSceneController.GameStatus.ENDING, Status);
+			Engine.RunSeconds(4f);
+			Assert.False(Item.TouchEnabled);
+			Assert.Equal(caught + 1, Captures());
+		}
 		Assert.Empty(Engine.Exceptions);
 	}
 

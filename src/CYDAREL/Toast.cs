@@ -28,6 +28,7 @@ namespace CYDAREL
 			view.SetActive(true);
 			if(autoAdjust != null)
 			{
+				autoAdjust.RevertToOriginSize();
 				autoAdjust.Adjust();
 			}
 			// Each Show starts a new timer; an earlier timer can still hide a message shown later.
