@@ -20,7 +20,7 @@ public class KpButton : MonoBehaviour {
 	public string ButtonName {
 		get {
 			if (buttonNameText == null)
-				buttonNameText = transform.Find("ButtonNameText").GetComponent<tk2dTextMesh>();
+				buttonNameText = transform.Find("ButtonNameText")?.GetComponent<tk2dTextMesh>();
 			if (buttonNameText != null)
 				return buttonNameText.text;
 			else
@@ -28,7 +28,7 @@ public class KpButton : MonoBehaviour {
 		}
 		set {
 			if (buttonNameText == null)
-				buttonNameText = transform.Find("ButtonNameText").GetComponent<tk2dTextMesh>();
+				buttonNameText = transform.Find("ButtonNameText")?.GetComponent<tk2dTextMesh>();
 			if (buttonNameText != null)
 				buttonNameText.text = value;
 			else

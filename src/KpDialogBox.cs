@@ -99,8 +99,9 @@ public class KpDialogBox : MonoBehaviour {
 		if (noButton != null)
 			noButton.OnButtonClick -= OnButtonClick;
 		
-		// Any dialog being destroyed clears the shared instance, even one that is not the default.
-		defaultDialogInstance = null;
+		// Only the default dialog itself clears the shared instance.
+		if (defaultDialogInstance == this)
+			defaultDialogInstance = null;
 	}
 	
 	/**
@@ -219,41 +220,43 @@ public class KpDialogBox : MonoBehaviour {
 	 * 버튼 클릭시 이벤트 함수 
 	 */
 	private void OnButtonClick(KpButton clickedButton) {		
+		// The view hides and the contents reset before the callbacks run, so a callback may show
+		// the dialog again for a follow-up message.
+		OnCloseDelegate onClose = OnClose;
+		DEPRECATED_DialogResultDelegate onResultReceive = DEPRECATED_OnResultReceive;
+		DialogLayout layout = Layout;
+		Hide();
+		ClearContents();
+		
 		if (clickedButton == yesButton) {
-            // OnClose runs before the legacy callback and is never cleared, so it fires again on
-            // later dialogs until it is replaced.
-            if (OnClose != null) {
-                OnClose(true);
+            // OnClose runs before the legacy callback.
+            if (onClose != null) {
+                onClose(true);
             }
             
-			if (DEPRECATED_OnResultReceive != null) {
-				switch (Layout) {
+			if (onResultReceive != null) {
+				switch (layout) {
 					case DialogLayout.YES_NO:
-						DEPRECATED_OnResultReceive(DialogResult.YES);
+						onResultReceive(DialogResult.YES);
 						break;
 					
 					// The yes button reports OK rather than YES in the OK layout.
 					case DialogLayout.OK:
-						DEPRECATED_OnResultReceive(DialogResult.OK);
+						onResultReceive(DialogResult.OK);
 						break;
 				}
 			}
 			
 		} else if (clickedButton == noButton) {
-            if (OnClose != null) {
-                OnClose(false);
+            if (onClose != null) {
+                onClose(false);
             }
             
-			if (DEPRECATED_OnResultReceive != null) {
-				DEPRECATED_OnResultReceive(DialogResult.NO);
+			if (onResultReceive != null) {
+				onResultReceive(DialogResult.NO);
 			}
 			
 		}
-		
-		// Callbacks run before the view hides and the contents reset, so they can still read Title
-		// and Message.
-		Hide();
-		ClearContents();
 	}
 	
 	/**
@@ -264,8 +267,9 @@ public class KpDialogBox : MonoBehaviour {
 		Message = string.Empty;
 		Layout = DialogLayout.OK;
 
-        // The legacy callback is cleared after every close and must be set again before each Show.
+        // The callbacks are cleared at every close and must be set again before each Show.
         DEPRECATED_OnResultReceive = null;
+        OnClose = null;
 	}
 	
 	/**

@@ -35,8 +35,10 @@ public class KpProgressBar : MonoBehaviour {
 		// A zero total gives an empty bar rather than a division by zero.
 		var val = total == 0 ? 0 : (float)part / (float)total;
 		
+		// A new value stops an animation still running, so it cannot snap the bar back to its
+		// older target.
+		StopAllCoroutines();
 		if (play_anim) {
-			// A new animation does not stop one still running, so two can fight over the bar.
 			StartCoroutine(_PlayAnim(val));
 		} else {
 			tk_bar.Value = val;

@@ -74,8 +74,8 @@ public class KpToast : MonoBehaviour {
 	 *  띄운다 
 	 */
 	public void Show() {
-		// Calling Show again while a toast is on screen starts a second timer, and the first to
-		// finish hides the view.
+		// Calling Show again while a toast is on screen restarts the timer for the new message.
+		StopAllCoroutines();
 		StartCoroutine(Co_Show());
 	}
 	

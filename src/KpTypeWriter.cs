@@ -38,7 +38,7 @@ public class KpTypeWriter : MonoBehaviour {
 		// delay takes about 3 seconds.
 		for (int i = 1; i <= msg.Length; i++) {
 			if (playTimestamp != timestamp) {
-				break;
+				yield break;
 			}
 	
 			text_mesh.SetText(msg.Substring(0, i));
@@ -46,7 +46,7 @@ public class KpTypeWriter : MonoBehaviour {
 			yield return new WaitForSeconds(type_writer_delay);
 		}
 		
-		// A playback cut short by a newer Play still marks done and calls on_play_done.
+		// Only a playback that ran to its end marks done and calls on_play_done.
 		_is_play_done = true;
 		
 		if (on_play_done != null) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CYDAREL;
 using UnityEngine;
@@ -79,12 +80,24 @@ public class AdsPauseTests : GameTest, IDisposable
 		Assert.True(UnityAdLimit.CheckDeveloperPlayLimit());
 		Assert.Equal(0, UnityAdLimit.GetRemainCoolTime());
 
-		UnityAdLimit.WritePlayTime(now.AddSeconds(-5));
-		UnityAdLimit.WritePlayTime(now.AddSeconds(-2));
-		Assert.Equal(2, StoredPlayTimes.Length);
-		Assert.Equal(now.AddSeconds(-5).ToLongTimeString(), StoredPlayTimes[0].Split(' ').Last());
-		Assert.False(UnityAdLimit.CheckDeveloperPlayLimit());
-		Assert.InRange(UnityAdLimit.GetRemainCoolTime(), 7, 8);
+		// Written in one culture, read after the device's culture changed.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+		try
+		{
+			UnityAdLimit.WritePlayTime(now.AddSeconds(-5));
+			UnityAdLimit.WritePlayTime(now.AddSeconds(-2));
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Assert.False(UnityAdLimit.CheckDeveloperPlayLimit());
+			// Counted from the older of the two plays in the window.
+			Assert.InRange(UnityAdLimit.GetRemainCoolTime(), 4, 5);
+			Assert.Equal(2, StoredPlayTimes.Length);
+			Assert.Equal(now.AddSeconds(-5).ToString("HH:mm:ss", CultureInfo.InvariantCulture), StoredPlayTimes[0].Split(' ').Last());
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Theory]

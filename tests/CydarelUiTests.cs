@@ -94,6 +94,16 @@ public class CydarelUiTests : GameTest
 		}
 		Assert.Equal(new[] { "False:Hello\nWorld", "True:Hello\nWorld" }, results);
 
+		// A content sprite two units tall at scale 1 grows by the text's share of its height.
+		adjust.contentArea.transform.localScale = new Vector3(1, 2, 1);
+		dialog.SetMessage(0, "Hello\nWorld");
+		dialog.SetMessage(1, "Bye");
+		dialog.Show();
+		Assert.Equal(1.34f, adjust.contentArea.scale.y, 3);
+		Assert.Equal(1.84f, adjust.topArea.transform.position.y, 3);
+		Assert.Equal(4.68f, adjust.dialogCollider.size.y, 3);
+		Click(dialog.dialogButtons[0]);
+
 		OkDialog ok = Default_OkDialog.Get();
 		int oks = 0;
 		ok.On_GetResult = () => oks++;
@@ -147,6 +157,10 @@ public class CydarelUiTests : GameTest
 		shown.SetMessage("Saved\nagain");
 		shown.Show();
 		Assert.Equal(0.4f, shown.autoAdjust.toastBox.scale.y, 3); // fitted from the box's own size, not the empty toast's
+		// A box two units tall at scale 1 takes half the scale for the same text.
+		shown.autoAdjust.toastBox.transform.localScale = new Vector3(1, 2, 1);
+		shown.Show();
+		Assert.Equal(0.2f, shown.autoAdjust.toastBox.scale.y, 3);
 		Assert.Empty(Engine.Exceptions);
 	}
 

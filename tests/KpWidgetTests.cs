@@ -24,6 +24,7 @@ public class KpWidgetTests : GameTest, System.IDisposable
 		link.goUrl = "http://link";
 		back.isBackButton = true; back.goUrl = "http://back";
 		load.loadSceneName = "MapScene"; load.openTargetWindow = win;
+		KpButton plain = Go(Scene, "Plain").AddComponent<KpButton>();
 		List<KpButton> clicked = new List<KpButton>();
 		foreach (KpButton b in new[] { open, close, link, back, load })
 			b.OnButtonClick += clicked.Add;
@@ -51,6 +52,10 @@ public class KpWidgetTests : GameTest, System.IDisposable
 		Assert.Equal(new[] { open, close, link, back, load }, clicked);
 		Engine.Step();
 		Assert.Equal("MapScene", Engine.LoadedScene);
+
+		// A button without a ButtonNameText child has no name to show.
+		Assert.Equal("Unknown(Plain has not child named 'ButtonNameText')", plain.ButtonName);
+		plain.ButtonName = "Plain";
 	}
 
 	[Fact]
@@ -106,6 +111,13 @@ public class KpWidgetTests : GameTest, System.IDisposable
 		Assert.Equal(0.47f, tk.Value, 4);
 		Engine.RunSeconds(1f);
 		Assert.Equal(0.1f, tk.Value);
+
+		// A new animation replaces the one still running.
+		bar.SetValue(9, 10, "%", true);
+		Engine.RunSeconds(0.15f);
+		bar.SetValue(1, 2, "%", true);
+		Engine.RunSeconds(1.5f);
+		Assert.Equal(0.5f, tk.Value);
 	}
 
 	KpRadioButton Radio(string name)
@@ -231,9 +243,12 @@ public class KpWidgetTests : GameTest, System.IDisposable
 		writer.Play("hello");
 		Engine.RunSeconds(0.3f);
 		writer.Play("xy");
+		Engine.RunSeconds(0.35f);
+		Assert.False(writer.IsPlayDone); // the cut message neither ends nor reports
+		Assert.Equal(1, done);
 		Engine.RunSeconds(1f);
 		Assert.Equal("xy", writer.text_mesh.text);
-		Assert.Equal(3, done);
+		Assert.Equal(2, done);
 	}
 
 	[Fact]
@@ -253,6 +268,34 @@ public class KpWidgetTests : GameTest, System.IDisposable
 		Assert.Equal("", toast.Message);
 		toast.gameObject.SetActive(false);
 		Assert.Null(KpToast.GetInstance());
+	}
+
+	[Fact]
+	public void DefaultDialogClosesBeforeItsCallbackWhichMayShowItAgainAndForgetsTheCallback()
+	{
+		KpDialogBox dialog = DefaultDialog(Scene);
+		KpDialogBox popup = DefaultDialog(Go(Scene, "Popup"));
+		popup.defaultDialog = false;
+		Activate(Scene);
+		Object.Destroy(popup.gameObject);
+		Engine.Step();
+		Assert.Same(dialog, KpDialogBox.GetDefaultDialog());
+
+		List<bool> closes = new List<bool>();
+		dialog.OnClose = yes => {
+			closes.Add(yes);
+			dialog.Title = "Thanks";
+			dialog.Show();
+		};
+		dialog.Show();
+		Click(dialog.yesButton);
+		Assert.True(dialog.view.activeSelf);
+		Assert.Equal("Thanks", dialog.Title);
+		Assert.True(GameStatusManager.IsPaused());
+		Click(dialog.yesButton);
+		Assert.Equal(new[] { true }, closes);
+		Assert.False(dialog.view.activeSelf);
+		Assert.False(GameStatusManager.IsPaused());
 	}
 
 	[Fact]

@@ -21,7 +21,7 @@ namespace CYDAREL {
 			
 			// modify bound as sprite bound
 			boxCollider2D.size = originalSize.size;
-			boxCollider2D.offset = Vector2.zero;
+			boxCollider2D.offset = originalSize.center;
 			boxCollider2D.isTrigger = true;
 		}
 

@@ -58,9 +58,9 @@ namespace CYDAREL
 			var originHeight = contentAreaRender.bounds.size.y;
 			var neededHeight = GameObjectHelper.GetChildrenBounds(contentContainer).size.y;
 			var ratio = neededHeight / originHeight;
-			// originHeight * ratio equals neededHeight, so the scale is 0.85 of the text height
-			// plus 1; text 4 units tall gives a scale of 4.4.
-			var newHeight = originHeight * ratio * 0.85f + 1.0f;
+			// The scale that fits the text height, times 0.85, plus 1; for a sprite one unit tall
+			// at scale 1, text 4 units tall gives a scale of 4.4.
+			var newHeight = contentArea.scale.y * ratio * 0.85f + 1.0f;
 			contentArea.scale = new Vector3(contentArea.scale.x, newHeight, 1.0f);
 		}
 		

@@ -31,7 +31,8 @@ namespace CYDAREL
 				autoAdjust.RevertToOriginSize();
 				autoAdjust.Adjust();
 			}
-			// Each Show starts a new timer; an earlier timer can still hide a message shown later.
+			// Each Show restarts the timer, so an earlier timer cannot hide a message shown later.
+			StopAllCoroutines();
 			StartCoroutine( _WaitAndHide() );
 		}
 		

@@ -21,9 +21,9 @@ namespace CYDAREL
 		{	
 			var originHeight = toastBoxRender.bounds.size.y;
 			var neededHeight = GameObjectHelper.GetChildrenBounds(toastBox.gameObject).size.y;
-			// newHeight works out to the children's height, which is used directly as the y scale.
+			// The y scale grows by the ratio, so the box is as tall as its children.
 			var ratio = neededHeight / originHeight;
-			var newHeight = originHeight * ratio;
+			var newHeight = toastBox.scale.y * ratio;
 			toastBox.scale = new Vector3(toastBox.scale.x, newHeight, 1.0f);
 		}
 		

@@ -8,6 +8,13 @@ namespace CYDAREL
 		private const float MOTION_TIME = 0.3f;
 		private const float OPEN_SCALE_FROM = 0.9f;
 		
+		private Vector3 originScale;
+		
+		private void Awake()
+		{
+			originScale = target.transform.localScale;
+		}
+		
 		
 		public override void Play()
 		{
@@ -16,9 +23,10 @@ namespace CYDAREL
 		
 		private IEnumerator _Play()
 		{
-			// Stops a running tween, then waits one short delay so the new ScaleFrom does not
-			// start from a part-scaled state.
+			// Stops a running tween and restores the normal scale, then waits one short delay, so
+			// the new ScaleFrom does not end at a part-scaled state.
 			iTween.Stop(target);
+			target.transform.localScale = originScale;
 			yield return new WaitForSeconds(0.01f);
 		
 			Hashtable t = new Hashtable();

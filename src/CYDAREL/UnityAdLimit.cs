@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace CYDAREL {
@@ -60,26 +61,27 @@ namespace CYDAREL {
 		
 		/// <summary>
 		/// Returns 0 while the developer limit is not reached. Otherwise it returns the seconds
-		/// left until the newest play leaves the window; for example, a cool time of 600 with 150
-		/// seconds elapsed gives 450. The list is non-empty on that branch because at least
-		/// developer_PlayLimit entries were counted.
+		/// left until the oldest play counted against the limit leaves the window; for example, a
+		/// cool time of 600 with 150 seconds elapsed gives 450. The list holds at least
+		/// developer_PlayLimit entries on that branch because that many were counted.
 		/// </summary>
 		public static int GetRemainCoolTime() {
 			int remainTimeForCoolTimeEnd = 0;
 
 			// if each playCount was over developer limit, return calculated cool time.
 			bool isPlayCountOverTheDeveloperLimit = !CheckDeveloperPlayLimit();
-			// The last list entry is taken as the newest because WritePlayTime always appends.
+			// WritePlayTime always appends, so the developer_PlayLimit-th entry from the end is the
+			// oldest play that keeps the limit reached.
 			if (isPlayCountOverTheDeveloperLimit) {
 				// get all saved times for each ad view
 				List<DateTime> playTimeList = ReadPlayTimeList();
-				// get latest saved played time among them
-				DateTime latestPlayedTime = playTimeList[playTimeList.Count - 1];
+				// get the oldest saved played time among the last developer_PlayLimit plays
+				DateTime oldestPlayedTime = playTimeList[playTimeList.Count - developer_PlayLimit];
 				// get current time
 				DateTime currentTime = DateTime.Now;
 
 				// convert seconds from DateTime instance because of we can't calculate DateTime class each other.
-				int elapsedSeconds = (int)(currentTime - latestPlayedTime).TotalSeconds;
+				int elapsedSeconds = (int)(currentTime - oldestPlayedTime).TotalSeconds;
 
 				// cool_time
 				remainTimeForCoolTimeEnd = developer_CoolTime - elapsedSeconds;
@@ -134,9 +136,9 @@ namespace CYDAREL {
 			// add new playTime item
 			list.Add(playedTime);
 
-			// Serialised with the current culture's short date and long time formats, then read
-			// back with DateTime.Parse. The culture must stay the same between the write and the
-			// read, and seconds are the finest precision kept.
+			// Serialised with the invariant culture's short date and long time formats, then read
+			// back with the invariant culture, so a change of the device's culture keeps them
+			// readable; seconds are the finest precision kept.
 			string parsedPlayedDate = Parse(list);
 			KpDB.Write("unity_ad_played_times", parsedPlayedDate);
 			Debug.Log(String.Format("{0}>> Write Play Time. Value={1}", typeof(UnityAdLimit).FullName, parsedPlayedDate));
@@ -168,7 +170,7 @@ namespace CYDAREL {
 		private static string Parse(List<DateTime> list) {
 			StringBuilder builder = new StringBuilder();
 			for (int i = 0; i < list.Count; ++i) {
-				builder.Append(String.Format("{0} {1}", list[i].ToShortDateString(), list[i].ToLongTimeString()));
+				builder.Append(String.Format("{0} {1}", list[i].ToString("d", CultureInfo.InvariantCulture), list[i].ToString("T", CultureInfo.InvariantCulture)));
 				if (i < list.Count - 1) {
 					builder.Append(",");
 				}
@@ -179,8 +181,9 @@ namespace CYDAREL {
 		}
 
 		/// <summary>
-		/// A null or empty string gives an empty list. Any malformed entry makes DateTime.Parse
-		/// throw.
+		/// A null or empty string gives an empty list. An entry that the invariant culture cannot
+		/// read was saved in the device's culture by an older version and is read in it. Any
+		/// malformed entry makes DateTime.Parse throw.
 		/// </summary>
 		private static List<DateTime> Parse(string strList) {
 			List<DateTime> list = new List<DateTime>();
@@ -188,7 +191,8 @@ namespace CYDAREL {
 			if (strList != null && strList.Length > 0) {
 				string[] parsedStrList = strList.Split(',');
 				for (int i = 0; i < parsedStrList.Length; ++i) {
-					list.Add(DateTime.Parse(parsedStrList[i]));
+					DateTime playTime;
+					list.Add(DateTime.TryParse(parsedStrList[i], CultureInfo.InvariantCulture, DateTimeStyles.None, out playTime) ? playTime : DateTime.Parse(parsedStrList[i]));
 				}
 			}
 
