@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -25,17 +26,17 @@ public class AttendCheckDB : MonoBehaviour
 		// An empty or missing value falls back to a fixed past date, so a first visit never counts
 		// as the same day.
 		if (dateTimeString != null && dateTimeString.Length > 0) {
-			return DateTime.Parse (dateTimeString);
+			return DateTime.Parse (dateTimeString, CultureInfo.InvariantCulture);
 		}
-		return DateTime.Parse ("2000/01/01 00:00:00");
+		return DateTime.Parse ("2000/01/01 00:00:00", CultureInfo.InvariantCulture);
 	}
 
 	public static void WriteLastAttendCheckDateTime (DateTime dateTime)
 	{
-		// Short date plus long time is written with the current culture, and the reader parses it
-		// back with that culture.
-		string date = dateTime.ToShortDateString ();
-		string time = dateTime.ToLongTimeString ();
+		// Short date plus long time is written with the invariant culture, and the reader parses it
+		// back with that culture, so a new device language reads it the same.
+		string date = dateTime.ToString ("d", CultureInfo.InvariantCulture);
+		string time = dateTime.ToString ("T", CultureInfo.InvariantCulture);
 		KpDB.Write ("last_attend_datetime", date + " " + time);
 	}
 }

@@ -39,6 +39,11 @@ public class AttendanceButton : MonoBehaviour
 	private void OnDisable()
 	{
 		button.OnButtonClick -= OnButtonClick;
+
+		// A disabled cell's bounce loop is stopped, so the arrow is put back and the flag cleared
+		// for the next Refresh to start it again.
+		if (arrow_animation_running) arrowIcon.transform.position = arrow_origin_pos;
+		arrow_animation_running = false;
 	}
 
 	/// <summary>
@@ -115,6 +120,7 @@ public class AttendanceButton : MonoBehaviour
 	}
 
 	private bool arrow_animation_running;
+	private Vector3 arrow_origin_pos;
 
 
 	/// <summary>
@@ -125,8 +131,8 @@ public class AttendanceButton : MonoBehaviour
 		arrow_animation_running = true;
 
 		// The start position is captured once so every bounce returns here and the final reset
-		// lands on it.
-		Vector3 pos = arrowIcon.transform.position;
+		// (or OnDisable) lands on it.
+		Vector3 pos = arrow_origin_pos = arrowIcon.transform.position;
 
 		
 		while (arrow_animation_running)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Daily attendance. Each calendar day, the player claims the reward for the next day in sequence,
@@ -84,19 +85,19 @@ public class AttendanceController : MonoBehaviour
 			string dt = KpDB.ReadString("last_attend_datetime");
 			if (dt != null && dt.Length > 0)
 			{
-				return DateTime.Parse(dt);
+				return DateTime.Parse(dt, CultureInfo.InvariantCulture);
 			} 
 			else
 			{
-				return DateTime.Parse("2000/01/01 00:00:00");
+				return DateTime.Parse("2000/01/01 00:00:00", CultureInfo.InvariantCulture);
 			}
 		}
-		// This is written with the current culture's short date and long time formats, and the
-		// getter parses it back with DateTime.Parse.
+		// This is written with the invariant culture's short date and long time formats, and the
+		// getter parses it back with that culture, so a new device language reads it the same.
 		set
 		{
-			string date = value.ToShortDateString();
-			string time = value.ToLongTimeString();
+			string date = value.ToString("d", CultureInfo.InvariantCulture);
+			string time = value.ToString("T", CultureInfo.InvariantCulture);
 			KpDB.Write("last_attend_datetime", date + " " + time);
 
 			KpLog.DEPRECATED_Info("*** Attend DateTime : " + date + " " + time);

@@ -19,7 +19,7 @@ public class CompanyLogoDisplay : MonoBehaviour
 		view.SetActive(false);
 	}
 
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		instance = null;
 	}

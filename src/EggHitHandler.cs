@@ -142,6 +142,7 @@ public class EggHitHandler : MonoBehaviour
 		RefreshRemainCountProgressBar ();
 
 		egg_anim_player.InitForNewGame ();
+		egg_anim_player.RefreshEggLine (remain_hit_count, goal_count);
 
         StartCoroutine(Co_BlinkTutorialMsg());
 

@@ -50,7 +50,7 @@ public class FlyItemConst {
         this.CurrChance = this.baseChance;
     }
 
-    public string ToString()
+    public override string ToString()
     {
         return string.Format("FlyItem({0}) base={1}% --> curr={2}%", DebugName, baseChance, CurrChance);
     }

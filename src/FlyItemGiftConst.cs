@@ -49,7 +49,7 @@ public class FlyItemGiftConst {
         this.GiveCount = giveCount;
     }
 
-    public string ToString()
+    public override string ToString()
     {
         return string.Format("{0} x{1}", GiftName, GiveCount);
     }

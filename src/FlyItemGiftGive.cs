@@ -40,7 +40,7 @@ public class FlyItemGiftGive : MonoBehaviour {
 
     private void _OnUserWantWatchAd()
     {
-        // If no ad is ready, only a notice is shown and onGiveComplete is not called here.
+        // If no ad is ready, a notice is shown and the caller resumes without a gift.
         if (KpUnityAdManager.IsReady() == false)
         {
             KpDialogBox dialog = KpDialogBox.GetDefaultDialog();
@@ -48,6 +48,7 @@ public class FlyItemGiftGive : MonoBehaviour {
             dialog.Title = KpLang.Get("UNITY_AD_REQUEST_FAIL");
             dialog.Message = KpLang.Get("UNITY_AD_REQUEST_FAIL_MSG");
             dialog.Show();
+            onGiveComplete();
         }
         else
         {

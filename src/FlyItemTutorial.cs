@@ -89,7 +89,10 @@ public class FlyItemTutorial : MonoBehaviour {
   }
 
   void OnFlyItemTouch(KpTouchableImage img, Vector2 touch) {
-    CompleteTutorial(); 
+    // Only the gift of the last step completes the tutorial; other touches leave it to play.
+    if (currentTutorialStep == TOTAL_TUTORIAL_STEP_COUNT) {
+      CompleteTutorial(); 
+    }
   }  
 
   //======================================================================

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Player inventory and progress kept in KpDB under fixed string keys. Changing a key orphans the
@@ -137,17 +138,17 @@ public class GameDB : MonoBehaviour
 			string dt = KpDB.ReadString("last_game_visit_date_time");
 			if (dt != null && dt.Length > 0)
 			{
-				return DateTime.Parse(dt);
+				return DateTime.Parse(dt, CultureInfo.InvariantCulture);
 			} 
 			else
 			{
-				return DateTime.Parse("2000/01/01 00:00:00");
+				return DateTime.Parse("2000/01/01 00:00:00", CultureInfo.InvariantCulture);
 			}
 		}
 		set
 		{
-			string date = value.ToShortDateString();
-			string time = value.ToLongTimeString();
+			string date = value.ToString("d", CultureInfo.InvariantCulture);
+			string time = value.ToString("T", CultureInfo.InvariantCulture);
 			KpDB.Write("last_game_visit_date_time", date + " " + time);
 
 			KpLog.DEPRECATED_Info("*** Last Game Visite DateTime : " + date + " " + time);

@@ -153,7 +153,7 @@ public class Equipment {
 		
 	/// <summary>
 	/// Weighted pick. The weights sum to 100, so option 1 is chosen 5% of the time and option 5
-	/// 20%. Random.value may return exactly 1, and that draw then falls through every entry.
+	/// 20%. Random.value may return exactly 1; that draw falls past every span and takes the last.
 	/// </summary>
 	public static int GetRandomOptionId() {
 		// choose lucky option
@@ -170,8 +170,8 @@ public class Equipment {
 		foreach(KeyValuePair<int, EquipmentOption> pair in EquipmentOption.const_table) {
 			// Subtracting each weight in turn walks the cumulative ranges; a point of 12 skips
 			// option 1 (5) and lands in option 2 (5 to 15).
+			option_id = pair.Value.special_option_id;
 			if (point < pair.Value.option_change_chance) {
-				option_id = pair.Value.special_option_id;
 				break;
 			} else {
 				point -= pair.Value.option_change_chance;

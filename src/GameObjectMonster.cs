@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Static stage and rank for each base monster id. Evolved ids are not keys here; Monster maps them
@@ -247,17 +248,17 @@ public class Monster {
 		get {
 			string time = KpDB.ReadString("mon_" + monster_id + "_digest_started_at");
 			if (time != null && time.Length > 0) {
-				return System.DateTime.Parse(time);
+				return System.DateTime.Parse(time, CultureInfo.InvariantCulture);
 			}
 			
 			// With no stored time, a fixed distant past date is returned.
-			return System.DateTime.Parse("2000/01/01 00:00:00");
+			return System.DateTime.Parse("2000/01/01 00:00:00", CultureInfo.InvariantCulture);
 		}
 		set {
-			// The stored text uses the current culture's short date and long time formats, and the
-			// getter parses it back with the current culture.
-			string date = value.ToShortDateString();
-			string time = value.ToLongTimeString();
+			// The stored text uses the invariant culture's short date and long time formats, and the
+			// getter parses it back with the same culture.
+			string date = value.ToString("d", CultureInfo.InvariantCulture);
+			string time = value.ToString("T", CultureInfo.InvariantCulture);
 			string key = "mon_" + monster_id + "_digest_started_at";
 			string val = date + " " + time;
 			KpDB.Write(key, val);

@@ -108,9 +108,9 @@ public class LoadSceneController : MonoBehaviour {
                 GA.API.Design.NewEvent("Gold:>0");
 
             // 현재 도달한 스테이지
-            int target_stage_id = 1; // default
+            int target_stage_id = Stage.stage_table.Count; // default
             // The reached stage is the one before the first unavailable stage; if all stages are
-            // open it stays 1.
+            // open it is the last stage.
             for ( int stage_id = 1; stage_id <= Stage.stage_table.Count; stage_id++ )
             {
                 var stage = Stage.stage_table[stage_id];

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows the current pet. instance always points at the most recently awakened panel and is cleared
-/// on destroy.
+/// when that panel is destroyed.
 /// </summary>
 public class PetInfoBox : MonoBehaviour {
 	public static PetInfoBox instance = null;
@@ -38,7 +38,9 @@ public class PetInfoBox : MonoBehaviour {
 	}
 	
 	void OnDestroy(){
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 	
 	// Events

@@ -148,10 +148,12 @@ public class SmithySceneController : MonoBehaviour
 		// The result is picked before the roulette, so the animation only shows it and never
 		// decides it.
 		int targetOptId = Equipment.GetRandomOptionId();
-		StartCoroutine(Co_ChangeOptionAnimation(targetOptId));
+		StartCoroutine(Co_ChangeOptionAnimation(curr_equip, targetOptId));
 	}
 	
-	private IEnumerator Co_ChangeOptionAnimation(int target_opt_id)
+	// The paid equipment is passed along, so a tab selected during the animation does not take the
+	// result.
+	private IEnumerator Co_ChangeOptionAnimation(Equipment equip, int target_opt_id)
 	{
 		int total_opt_cnt = EquipmentOption.const_table.Count;
 		
@@ -163,7 +165,7 @@ public class SmithySceneController : MonoBehaviour
 			KpMusicPlayer.Instance.PlaySound(rouletteSound);
 			// Range max is exclusive, so ids run from 1 to the option count.
 			int rand_id = Random.Range(1, total_opt_cnt + 1);
-			detailEquipImage.SetSprite("equip" + curr_equip.equipment_id + "_" + rand_id);
+			detailEquipImage.SetSprite("equip" + equip.equipment_id + "_" + rand_id);
 			
 			yield return new WaitForSeconds(wait);
 			
@@ -174,29 +176,30 @@ public class SmithySceneController : MonoBehaviour
 			}
 		}
 
-		detailEquipImage.SetSprite("equip" + curr_equip.equipment_id + "_" + target_opt_id);
+		detailEquipImage.SetSprite("equip" + equip.equipment_id + "_" + target_opt_id);
 		KpMusicPlayer.Instance.PlaySound(successSound);
 		changeOptionFx.Emit(30);
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		ChangeOptionTo(target_opt_id);
+		ChangeOptionTo(equip, target_opt_id);
 	}
 	
-	private void ChangeOptionTo(int target_opt_id)
+	private void ChangeOptionTo(Equipment equip, int target_opt_id)
 	{
-		curr_equip.GiveOption(target_opt_id);
+		equip.GiveOption(target_opt_id);
 		
 		// A new option can lower max_enchant, so the level is clamped to it.
-		if (curr_equip.enchant_level > curr_equip.max_enchant) {
-			curr_equip.enchant_level = curr_equip.max_enchant;
+		if (equip.enchant_level > equip.max_enchant) {
+			equip.enchant_level = equip.max_enchant;
 		}
 		
 		for (int i = 0; i < equipmentButtons.Length; i++)
 		{
 			equipmentButtons[i].Refresh(pet, i + 1);
 		}
-		RefreshDetailView(curr_equip);
+		// Read again, as the selected tab may hold another copy of the changed equipment.
+		RefreshDetailView(new Equipment(curr_equip.equipment_id));
 		
         okDialogBox.Message = KpLang.Get("CHANGE_OPTION_SUCCESS_MSG");
         okDialogBox.Show();
@@ -239,7 +242,7 @@ public class SmithySceneController : MonoBehaviour
 		userInformationBar.Refresh();
 		
 		bool enchantSuccess = IsEnchantSuccess(curr_equip.enchant_level + 1);
-		StartCoroutine(Co_EnchantAnimation(enchantSuccess));
+		StartCoroutine(Co_EnchantAnimation(curr_equip, enchantSuccess));
 	}
 	
 	private bool IsEnchantSuccess(int tryEnchantLevel)
@@ -254,7 +257,7 @@ public class SmithySceneController : MonoBehaviour
 		return Random.Range(0, 100) < p;
 	}
 	
-    private IEnumerator Co_EnchantAnimation(bool enchantSuccess)
+    private IEnumerator Co_EnchantAnimation(Equipment equip, bool enchantSuccess)
     {
 		enchantAnimView.SetActive(true);
 		
@@ -270,13 +273,14 @@ public class SmithySceneController : MonoBehaviour
 		if (enchantSuccess) {
 			KpMusicPlayer.Instance.PlaySound(successSound);
 		}
-		EnchantIf(enchantSuccess);
+		EnchantIf(equip, enchantSuccess);
     }
     
-    private void EnchantIf(bool success)
+    // The paid equipment is passed along, so a tab selected during the animation is not enchanted.
+    private void EnchantIf(Equipment equip, bool success)
     {
 		if (success) {
-			curr_equip.enchant_level++;
+			equip.enchant_level++;
 			for (int i = 0; i < equipmentButtons.Length; i++)
 			{
 				equipmentButtons[i].Refresh(pet, i + 1);
@@ -287,7 +291,7 @@ public class SmithySceneController : MonoBehaviour
 	        okDialogBox.Show();
 			
 			userInformationBar.Refresh();
-			GA.API.Design.NewEvent("Smithy:Enchant:Success:Opt" + curr_equip.option.option_id + ":+" + curr_equip.enchant_level);
+			GA.API.Design.NewEvent("Smithy:Enchant:Success:Opt" + equip.option.option_id + ":+" + equip.enchant_level);
 		} else {
 	        okDialogBox.Message = KpLang.Get("ENCHANT_FAIL_MSG");
 	        okDialogBox.Show();

@@ -85,10 +85,11 @@ public class TamagoRewardManager : MonoBehaviour {
 		TamagoReward reward = null;
 		// Walks the same dictionary as the sum and takes the entry whose span holds rand. With
 		// chances 50, 30, 20 and rand 65, 65 is not below 50, then 15 is below 30, so the second
-		// entry wins.
+		// entry wins. A rand at or past the end (a Random.value of 1, or rounding) takes the last
+		// entry.
 		foreach (KeyValuePair<int, TamagoReward> pair in fixed_table) {
+			reward = pair.Value;
 			if (rand < pair.Value.chance) {
-				reward = pair.Value;
 				break;
 			}
 			rand -= pair.Value.chance;

@@ -117,7 +117,10 @@ public class AttendanceTests : GameTest
 		Assert.Equal("Digest Potion", c.detailNameText.text);
 		Assert.Equal("digest_potion", c.detailImage.spriteName);
 
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // claimed on a Thai device, read after a change of language
 		Click(c.attendanceButtons[2]);
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal(potions + 2, GameDB.DigestPotionCount);
 		Assert.Equal(3, AttendanceController.LastAttendDay);
 		Assert.Equal(DateTime.Today, AttendanceController.LastAttendDateTime.Date);
@@ -154,7 +157,10 @@ public class AttendanceTests : GameTest
 		Assert.Equal("Gold", box.selectedRewardName.text);
 		Assert.Equal("Count : 1000", box.selectedRewardDesc.text);
 
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // claimed on a Thai device, read after a change of language
 		Click(box.rewardSlots[1]);
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal("Missile", box.selectedRewardName.text);
 		Assert.Equal(missiles + 3, GameDB.MissileCount);
 		Assert.Equal(2, AttendCheckDB.ReadLastAttendCheckDay());

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -416,7 +417,10 @@ public class CollectionSceneTests : GameTest
 	{
 		Monster mon = Caught(1, feed: 3);
 		DateTime started = DateTime.Now.AddSeconds(-320);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // saved on a Thai device, read after a change of language
 		mon.DigestStartedAt = started;
+		CultureInfo.CurrentCulture = culture;
 		Open(1, 1);
 
 		Assert.Equal(1, mon.FeedCount);

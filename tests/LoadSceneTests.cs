@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -41,7 +42,10 @@ public class LoadSceneTests : GameTest
 	[Fact]
 	public void ASecondStartTheSameDayGivesNoSecondPetAndCountsNoSecondVisit()
 	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // the first start on a Thai device, the second after a change of language
 		Start();
+		CultureInfo.CurrentCulture = culture;
 		Monster.SetCaptureCount(1, 3);
 		GA.Events.Clear();
 

@@ -248,6 +248,16 @@ public class ShopSmithyTests : GameTest
 		Assert.Equal("+3", smithy.equipmentButtons[1].equipmentRect.enchantLevelText.text);
 		Assert.Equal("The option has changed!", smithy.okDialogBox.Message);
 		Assert.Equal(new[] { "Smithy:OptionChange" }, GA.Events);
+
+		GameDB.ChangeOptionCouponCount = 1; // again, and another tab is selected while the roulette turns
+		Click(smithy.okDialogBox.okButton);
+		Click(smithy.changeOptionButton);
+		SeedNextDraw(r => r.NextDouble() is > 0.16 and < 0.29);  // option 3
+		Click(smithy.smithyDialogBox.yesButton);
+		Click(smithy.equipmentButtons[0].button);
+		Engine.RunSeconds(5f);
+		Assert.Equal(3, GameDB.ReadEquipmentOptionId(2));
+		Assert.Equal(0, GameDB.ReadEquipmentOptionId(1));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -278,6 +288,16 @@ public class ShopSmithyTests : GameTest
 		Assert.StartsWith("+1 ", smithy.detailEquipNameText.text);
 		Assert.Equal("+1", smithy.equipmentButtons[2].equipmentRect.enchantLevelText.text);
 		Assert.Equal(new[] { "Smithy:Enchant:Success:Opt7:+1" }, GA.Events);
+
+		GameDB.EnchantStoneCount = 3; // again, and another tab is selected while the enchant plays
+		Click(smithy.okDialogBox.okButton);
+		Click(smithy.enchantButton);
+		SeedNextDraw(r => r.Next(0, 100) == 0);
+		Click(smithy.smithyDialogBox.yesButton);
+		Click(smithy.equipmentButtons[1].button);
+		Engine.RunSeconds(4f);
+		Assert.Equal(2, new Equipment(3).enchant_level);
+		Assert.Equal(0, new Equipment(2).enchant_level);
 		Assert.Empty(Engine.Exceptions);
 	}
 

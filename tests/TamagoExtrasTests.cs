@@ -219,6 +219,12 @@ public class TamagoExtrasTests : TamagoSceneTest
 		Assert.Equal(CYDAREL.Lang.Get("GET_RESULT_ITEM_MESSAGE").Replace("_", "[" + gift.ToString() + "]"), GiftDialog.thanksToast.messageText.text);
 		Assert.Equal("50,000", Ctrl.userInformationBar.goldText.text);
 		TouchFlyingItem(3);
+
+		Advertisement.isInitialized = false; // no ad ready: a notice, and the items fly again
+		Click(GiftDialog.dialogYesButton);
+		Assert.Equal(1, Advertisement.ShowCount);
+		Click(KpDialogBox.GetDefaultDialog().yesButton);
+		TouchFlyingItem(3);
 		Assert.Empty(Engine.Exceptions);
 	}
 

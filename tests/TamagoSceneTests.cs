@@ -327,6 +327,8 @@ public class TamagoSceneTests : TamagoSceneTest
 			double p = weights[id - 1] / sum, tolerance = 3 * Math.Sqrt(p * (1 - p) / n) + 0.002;
 			Assert.InRange(drawn[id] / (double)n, p - tolerance, p + tolerance);
 		}
+		UnityEngine.Random.InitState(119176804); // a Random.value of exactly 1: the last reward
+		Assert.Equal(TamagoReward.ID_CH_OPTION, TamagoRewardManager.GetRandomReward(1, new Monster(1), false).reward_id);
 	}
 
 	static int[] Saves()
