@@ -26,7 +26,9 @@ public class AttendCheckDB : MonoBehaviour
 		// An empty or missing value falls back to a fixed past date, so a first visit never counts
 		// as the same day.
 		if (dateTimeString != null && dateTimeString.Length > 0) {
-			return DateTime.Parse (dateTimeString, CultureInfo.InvariantCulture);
+			// A value an older version saved in the device's culture is read in that culture.
+			DateTime saved;
+			return DateTime.TryParse (dateTimeString, CultureInfo.InvariantCulture, DateTimeStyles.None, out saved) ? saved : DateTime.Parse (dateTimeString);
 		}
 		return DateTime.Parse ("2000/01/01 00:00:00", CultureInfo.InvariantCulture);
 	}

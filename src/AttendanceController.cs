@@ -85,7 +85,9 @@ public class AttendanceController : MonoBehaviour
 			string dt = KpDB.ReadString("last_attend_datetime");
 			if (dt != null && dt.Length > 0)
 			{
-				return DateTime.Parse(dt, CultureInfo.InvariantCulture);
+				// A value an older version saved in the device's culture is read in that culture.
+				DateTime saved;
+				return DateTime.TryParse(dt, CultureInfo.InvariantCulture, DateTimeStyles.None, out saved) ? saved : DateTime.Parse(dt);
 			} 
 			else
 			{

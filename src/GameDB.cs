@@ -138,7 +138,9 @@ public class GameDB : MonoBehaviour
 			string dt = KpDB.ReadString("last_game_visit_date_time");
 			if (dt != null && dt.Length > 0)
 			{
-				return DateTime.Parse(dt, CultureInfo.InvariantCulture);
+				// A value an older version saved in the device's culture is read in that culture.
+				DateTime saved;
+				return DateTime.TryParse(dt, CultureInfo.InvariantCulture, DateTimeStyles.None, out saved) ? saved : DateTime.Parse(dt);
 			} 
 			else
 			{

@@ -248,7 +248,9 @@ public class Monster {
 		get {
 			string time = KpDB.ReadString("mon_" + monster_id + "_digest_started_at");
 			if (time != null && time.Length > 0) {
-				return System.DateTime.Parse(time, CultureInfo.InvariantCulture);
+				// A value an older version saved in the device's culture is read in that culture.
+				System.DateTime saved;
+				return System.DateTime.TryParse(time, CultureInfo.InvariantCulture, DateTimeStyles.None, out saved) ? saved : System.DateTime.Parse(time);
 			}
 			
 			// With no stored time, a fixed distant past date is returned.
