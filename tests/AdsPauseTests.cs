@@ -81,23 +81,17 @@ public class AdsPauseTests : GameTest, IDisposable
 		Assert.Equal(0, UnityAdLimit.GetRemainCoolTime());
 
 		// Written in one culture, read after the device's culture changed.
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
-		try
-		{
+		InCulture("ko-KR", () => {
 			UnityAdLimit.WritePlayTime(now.AddSeconds(-5));
 			UnityAdLimit.WritePlayTime(now.AddSeconds(-2));
-			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		});
+		InCulture("en-US", () => {
 			Assert.False(UnityAdLimit.CheckDeveloperPlayLimit());
 			// Counted from the older of the two plays in the window.
 			Assert.InRange(UnityAdLimit.GetRemainCoolTime(), 4, 5);
 			Assert.Equal(2, StoredPlayTimes.Length);
 			Assert.Equal(now.AddSeconds(-5).ToString("HH:mm:ss", CultureInfo.InvariantCulture), StoredPlayTimes[0].Split(' ').Last());
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Theory]

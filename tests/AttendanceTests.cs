@@ -117,10 +117,7 @@ public class AttendanceTests : GameTest
 		Assert.Equal("Digest Potion", c.detailNameText.text);
 		Assert.Equal("digest_potion", c.detailImage.spriteName);
 
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // claimed on a Thai device, read after a change of language
-		Click(c.attendanceButtons[2]);
-		CultureInfo.CurrentCulture = culture;
+		InCulture("th-TH", () => Click(c.attendanceButtons[2])); // claimed on a Thai device, read after a change of language
 		Assert.Equal(potions + 2, GameDB.DigestPotionCount);
 		Assert.Equal(3, AttendanceController.LastAttendDay);
 		Assert.Equal(DateTime.Today, AttendanceController.LastAttendDateTime.Date);
@@ -157,10 +154,7 @@ public class AttendanceTests : GameTest
 		Assert.Equal("Gold", box.selectedRewardName.text);
 		Assert.Equal("Count : 1000", box.selectedRewardDesc.text);
 
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // claimed on a Thai device, read after a change of language
-		Click(box.rewardSlots[1]);
-		CultureInfo.CurrentCulture = culture;
+		InCulture("th-TH", () => Click(box.rewardSlots[1])); // claimed on a Thai device, read after a change of language
 		Assert.Equal("Missile", box.selectedRewardName.text);
 		Assert.Equal(missiles + 3, GameDB.MissileCount);
 		Assert.Equal(2, AttendCheckDB.ReadLastAttendCheckDay());

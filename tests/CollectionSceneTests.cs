@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -417,10 +416,7 @@ public class CollectionSceneTests : GameTest
 	{
 		Monster mon = Caught(1, feed: 3);
 		DateTime started = DateTime.Now.AddSeconds(-320);
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // saved on a Thai device, read after a change of language
-		mon.DigestStartedAt = started;
-		CultureInfo.CurrentCulture = culture;
+		InCulture("th-TH", () => mon.DigestStartedAt = started); // saved on a Thai device, read after a change of language
 		Open(1, 1);
 
 		Assert.Equal(1, mon.FeedCount);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
@@ -86,6 +87,21 @@ public abstract class GameTest
 	protected static void Click(Component item)
 	{
 		item.GetComponent<tk2dUIItem>().SimulateClick();
+	}
+
+	/// <summary>Runs the action as on a device set to the named culture, then restores the culture.</summary>
+	protected static void InCulture(string name, Action action)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	/// <summary>A MonsterRect with its pictures, texts and button.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -25,18 +24,11 @@ public class LibraryRulesTests : GameTest
 	[Fact]
 	public void NumbersGetCommasWhateverTheCultureAndSecondsReadAsAClock()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		try
-		{
+		InCulture("de-DE", () => {
 			Assert.Equal("1,234,567", 1234567.ToCommaString());
 			Assert.Equal("999", KpExtendedInteger.ToCommaString(999));
 			Assert.Equal("-1,000", (-1000).ToCommaString());
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 		Assert.Equal("9:59", KpExtendedInteger.ToTimeString(599));
 		Assert.Equal("1:02:05", KpExtendedInteger.ToTimeString(3725));
 		Assert.Equal("0:00", KpExtendedInteger.ToTimeString(-5));

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -42,10 +41,7 @@ public class LoadSceneTests : GameTest
 	[Fact]
 	public void ASecondStartTheSameDayGivesNoSecondPetAndCountsNoSecondVisit()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // the first start on a Thai device, the second after a change of language
-		Start();
-		CultureInfo.CurrentCulture = culture;
+		InCulture("th-TH", () => Start()); // the first start on a Thai device, the second after a change of language
 		Monster.SetCaptureCount(1, 3);
 		GA.Events.Clear();
 
