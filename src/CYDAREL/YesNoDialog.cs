@@ -21,8 +21,8 @@ namespace CYDAREL
 			base.InitContents();
 		
 			// Button order must match YES_BUTTON_IDX and NO_BUTTON_IDX.
-			dialogButtons[0].buttonName.text = Lang.Get("YES");
-			dialogButtons[1].buttonName.text = Lang.Get("NO");
+			dialogButtons[YES_BUTTON_IDX].buttonName.text = Lang.Get("YES");
+			dialogButtons[NO_BUTTON_IDX].buttonName.text = Lang.Get("NO");
 		}
 
 		public override void OnDialogButtonClick(int clickedButtonIdx)
