@@ -67,22 +67,22 @@ namespace CYDAREL
         }
 
         /// <summary>
-        /// Minutes left; zero or less means the cooldown has passed. "_" in the message becomes the
+        /// Seconds left; zero or less means the cooldown has passed. "_" in the message becomes the
         /// formatted time.
         /// </summary>
         static bool CheckDeveloperLimit()
         {
-            int remainMinute = UnityAdLimit.GetRemainCoolTime();
+            int remainSeconds = UnityAdLimit.GetRemainCoolTime();
 
-            if (remainMinute > 0)
+            if (remainSeconds > 0)
             {
                 OkDialog okDial = Default_OkDialog.Get();
                 okDial.SetMessage(0, Lang.Get("UNITY_AD_TITLE"));
-                okDial.SetMessage(1, Lang.Get("MINUTE_AFTER_CAN_WATCH_AD").Replace("_", KpExtendedInteger.ToTimeString(remainMinute)));
+                okDial.SetMessage(1, Lang.Get("MINUTE_AFTER_CAN_WATCH_AD").Replace("_", KpExtendedInteger.ToTimeString(remainSeconds)));
                 okDial.Show();
             }
 
-            return (remainMinute <= 0);
+            return (remainSeconds <= 0);
         }
     }
 }
