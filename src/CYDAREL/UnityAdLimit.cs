@@ -139,7 +139,7 @@ namespace CYDAREL {
 			// Serialised with the invariant culture's short date and long time formats, then read
 			// back with the invariant culture, so a change of the device's culture keeps them
 			// readable; seconds are the finest precision kept.
-			string parsedPlayedDate = Parse(list);
+			string parsedPlayedDate = Format(list);
 			KpDB.Write("unity_ad_played_times", parsedPlayedDate);
 			Debug.Log(String.Format("{0}>> Write Play Time. Value={1}", typeof(UnityAdLimit).FullName, parsedPlayedDate));
 		}
@@ -167,7 +167,7 @@ namespace CYDAREL {
 			return list;
 		}
 
-		private static string Parse(List<DateTime> list) {
+		private static string Format(List<DateTime> list) {
 			StringBuilder builder = new StringBuilder();
 			for (int i = 0; i < list.Count; ++i) {
 				builder.Append(String.Format("{0} {1}", list[i].ToString("d", CultureInfo.InvariantCulture), list[i].ToString("T", CultureInfo.InvariantCulture)));
