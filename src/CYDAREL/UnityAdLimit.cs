@@ -146,8 +146,7 @@ namespace CYDAREL {
 
 		private static List<DateTime> ReadPlayTimeList() {
 			string parsedPlayedDate = KpDB.ReadString("unity_ad_played_times");
-			List<DateTime> list = Parse(parsedPlayedDate);
-			return list;
+			return Parse(parsedPlayedDate);
 		}
 
 		/// <summary>
@@ -176,8 +175,7 @@ namespace CYDAREL {
 				}
 			}
 
-			string playedTimeListParsedString = builder.ToString();
-			return playedTimeListParsedString;
+			return builder.ToString();
 		}
 
 		/// <summary>
