@@ -68,10 +68,10 @@ namespace CYDAREL
 		{
 			// Top edge of the resized content; the top area's centre sits half its own height
 			// above it.
-			var originHeight = contentAreaRender.bounds.max.y;
+			var contentTopY = contentAreaRender.bounds.max.y;
 			var topAreaHeight = topAreaRender.bounds.size.y;
 			var topAreaPos = topArea.transform.position;
-			topAreaPos.y = originHeight + topAreaHeight * 0.5f;
+			topAreaPos.y = contentTopY + topAreaHeight * 0.5f;
 			topArea.transform.position = topAreaPos;
 		}
 
@@ -79,10 +79,10 @@ namespace CYDAREL
 		{
 			// Bottom edge of the resized content; the bottom area's centre sits half its own
 			// height below it.
-			var originHeight = contentAreaRender.bounds.min.y;
+			var contentBottomY = contentAreaRender.bounds.min.y;
 			var bottomAreaHeight = bottomAreaRender.bounds.size.y;
 			var bottomAreaPos = bottomArea.transform.position;
-			bottomAreaPos.y = originHeight - bottomAreaHeight * 0.5f;
+			bottomAreaPos.y = contentBottomY - bottomAreaHeight * 0.5f;
 			bottomArea.transform.position = bottomAreaPos;
 		}
 		
