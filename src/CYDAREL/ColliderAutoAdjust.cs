@@ -17,11 +17,11 @@ namespace CYDAREL {
 			// Sprite
 			tk2dBaseSprite sprite = SpriteHelper.GetBaseSprite(this.gameObject);
 			
-			Bounds originalSize = sprite.GetBounds();
+			Bounds spriteBounds = sprite.GetBounds();
 			
 			// modify bound as sprite bound
-			boxCollider2D.size = originalSize.size;
-			boxCollider2D.offset = originalSize.center;
+			boxCollider2D.size = spriteBounds.size;
+			boxCollider2D.offset = spriteBounds.center;
 			boxCollider2D.isTrigger = true;
 		}
 
