@@ -33,7 +33,7 @@ public class KpProgressBar : MonoBehaviour {
 		}
 		
 		// A zero total gives an empty bar rather than a division by zero.
-		var val = total == 0 ? 0 : (float)part / (float)total;
+		var val = total == 0 ? 0 : part / total;
 		
 		// A new value stops an animation still running, so it cannot snap the bar back to its
 		// older target.
