@@ -91,8 +91,8 @@ public class TamagoEndingPlayer : MonoBehaviour {
 		
 		switch (tamago_reward.reward_id)
 		{
-		case 3:
-		case 4:
+		case TamagoReward.TAMAGO_REWARD_RARE_MON_ID:
+		case TamagoReward.TAMAGO_REWARD_LEGEND_MON_ID:
 			rareResultFx.SetActive(true);
 			// Reward ids 3 and 4 use the rare effect and read reward_mon, so they need a monster.
 			rareResultFxText.text = reward_mon.rank.key_name + " monster!";
@@ -142,13 +142,13 @@ public class TamagoEndingPlayer : MonoBehaviour {
 			switch (tamago_reward.reward_id)
 			{
 			// gold
-			case 9:
-			case 10:
+			case TamagoReward.TAMAGO_REWARD_GOLD1_ID:
+			case TamagoReward.TAMAGO_REWARD_GOLD2_ID:
 				rewardStr += tamago_reward.give_count + "G";
 				break;
 
 			// item
-			case 11:
+			case TamagoReward.TAMAGO_REWARD_GOLD3_ID:
 				rewardStr += tamago_reward.reward_name + "(" + tamago_reward.give_count + "G)";
 				break;
 
