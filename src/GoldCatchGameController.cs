@@ -197,7 +197,7 @@ public class GoldCatchGameController : MonoBehaviour {
 		foreach(Equipment e in GameUser.DEPRECATED_GetEquipmentList())
 		{
 			// Equipment with option id 5 adds its value directly to the play time in seconds.
-			if (e.option.option_id == 5)
+			if (e.option.option_id == SpecialOption.OPT_ID_05_GOLD_GAME_TIME_INC_for_eq)
 			{
 				eq += e.option.CalcOptionValue(0);
 			}

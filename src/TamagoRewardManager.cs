@@ -115,17 +115,17 @@ public class TamagoRewardManager : MonoBehaviour {
 			List<int> deacrese_reward_ids = new List<int>();
 			int increase_reward_id = -1;
 			switch (eq.option.option_id) {
-			case 2:
+			case SpecialOption.OPT_ID_02_RARE_REWARD_CHANCE_INC:
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_NORMAL_MON_ID);
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_UNCOMMON_MON_ID);
 				increase_reward_id = TamagoReward.TAMAGO_REWARD_RARE_MON_ID;
 				break;
-			case 1:
+			case SpecialOption.OPT_ID_01_LEGEND_REWARD_CHANCE_INC:
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_NORMAL_MON_ID);
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_UNCOMMON_MON_ID);
 				increase_reward_id = TamagoReward.TAMAGO_REWARD_LEGEND_MON_ID;
 				break;
-			case 3:
+			case SpecialOption.OPT_ID_03_GOLD_BOX_REWARD_CHANCE_INC_for_eq:
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_GOLD1_ID);
 				deacrese_reward_ids.Add(TamagoReward.TAMAGO_REWARD_GOLD2_ID);
 				increase_reward_id = TamagoReward.TAMAGO_REWARD_GOLD3_ID;
