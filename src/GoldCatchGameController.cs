@@ -424,13 +424,13 @@ public class GoldCatchGameController : MonoBehaviour {
 		// the array read throws.
 		switch (goldTypeId)
 		{
-		case 1:
+		case (int)DropGold.GoldTypes.GOLD:
 			idx = IDX_GOLD;
 			break;
-		case 2:
+		case (int)DropGold.GoldTypes.SILVER:
 			idx = IDX_SILVER;
 			break;
-		case 3:
+		case (int)DropGold.GoldTypes.BRONZE:
 			idx = IDX_BRONZE;
 			break;
 		}
