@@ -137,13 +137,13 @@ public class GoldCatchGameController : MonoBehaviour {
 		Bounds worldBounds = KpExtendedCamera.GetWorldBounds(Camera.main);
 		// Pool entry 0 is taken as the size for every gold; the pool must be non-empty before this
 		// runs.
-		Vector3 capsuleSize = GameResourceManager.GetDropGold(0).gameObject.GetComponent<BoxCollider>().size;
+		Vector3 colliderSize = GameResourceManager.GetDropGold(0).gameObject.GetComponent<BoxCollider>().size;
 		
-		standByMinX = worldBounds.min.x + capsuleSize.x * 0.5f;
-		standByMaxX = worldBounds.max.x - capsuleSize.x * 0.5f;
+		standByMinX = worldBounds.min.x + colliderSize.x * 0.5f;
+		standByMaxX = worldBounds.max.x - colliderSize.x * 0.5f;
 		// Golds wait half a collider height above the top edge, just out of view.
-		standByY = worldBounds.max.y + capsuleSize.y * 0.5f;
-		goldWidth = capsuleSize.x;
+		standByY = worldBounds.max.y + colliderSize.y * 0.5f;
+		goldWidth = colliderSize.x;
 		
 		for(int i = 0; i < GameResourceManager.golds.Count; i++)
 		{
