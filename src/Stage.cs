@@ -78,24 +78,24 @@ public class Stage {
 	/// least once. Legend monsters are never required. Stage 1 is always open.
 	/// </summary>
 	public bool IsAvailable(){
-		bool b = false;
+		bool available = false;
 		
 		if(stage_id == 1){
-			b = true;
+			available = true;
 		}else{
 			var before_stage = stage_table[stage_id-1];
-			b = true;
+			available = true;
 			foreach(var m_id in before_stage.monster_id_list){
-				bool b1 = before_stage.l_monster_id_list.Contains(m_id);
-				bool b2 = Monster.GetCaptureCount(m_id) > 0;
-				if(b1==false && b2==false){
-					b = false;
+				bool is_legend = before_stage.l_monster_id_list.Contains(m_id);
+				bool is_captured = Monster.GetCaptureCount(m_id) > 0;
+				if(is_legend==false && is_captured==false){
+					available = false;
 					break;
 				}
 			}
 		}
 		
-		return b;
+		return available;
 	}
 	
 	public static int GetAllStageCapturedMonsterCount(){
