@@ -30,17 +30,17 @@ public class TamagoRewardManager : MonoBehaviour {
 		}
 
 		// Sorting
-		List<KeyValuePair<string, int>> final_result2 = new List<KeyValuePair<string, int>>();
+		List<KeyValuePair<string, int>> sorted_result = new List<KeyValuePair<string, int>>();
 		foreach (KeyValuePair<string, int> pair in final_result) {
 			int index = 0;
 			// Insertion sort by count, highest first. A pair goes before the first strictly
 			// smaller count, so ties keep enumeration order.
-			for (; index < final_result2.Count; index++) {
-				if (pair.Value > final_result2[index].Value) {
+			for (; index < sorted_result.Count; index++) {
+				if (pair.Value > sorted_result[index].Value) {
 					break;
 				}
 			}
-			final_result2.Insert(index, pair);
+			sorted_result.Insert(index, pair);
 		}
 		// Display final result
 		string console_log = "********* Random tamago reward Console test ******\n\n";
@@ -49,7 +49,7 @@ public class TamagoRewardManager : MonoBehaviour {
 			console_log += eq.equipment_name + "(" + eq.option.option_name + ")\n";
 		}
 		console_log += "\nResult is : \n";
-		foreach (KeyValuePair<string, int> pair in final_result2) {
+		foreach (KeyValuePair<string, int> pair in sorted_result) {
 			// Share of draws as a percent. For example, 25 of 200 draws gives 12.5%.
 			console_log += pair.Key + " : " + pair.Value + " (" + ((pair.Value / ((float)console_test_count)) * 100f) + "%)\n";
 		}
