@@ -74,7 +74,7 @@ public class FlyItemTutorial : MonoBehaviour {
 
   void OnTutorialMessageCompleted(CYDAREL.TypeWriter completedTypeWriter) {
     // The last step has no OK button; it ends only when the flying gift is touched.
-    if (currentTutorialStep != 3) {
+    if (currentTutorialStep != TOTAL_TUTORIAL_STEP_COUNT) {
       tutorialOkButton.SetButtonEnable(true);
     }
   }
