@@ -91,10 +91,10 @@ public class EatableItem {
 		// rare twice and legend three times. Unknown ranks stay at 0.
 		int price = 0;
 		switch (monster.rank.rank_id) {
-			case MonsterRank.RANK_COMMON			:	price = MonsterRank.rank_table[1].base_price;break;
-			case MonsterRank.RANK_UNCOMMON			:	price = MonsterRank.rank_table[1].base_price;break;
-			case MonsterRank.RANK_RARE				:	price = MonsterRank.rank_table[1].base_price * 2;break;
-			case MonsterRank.RANK_LEGEND			:	price = MonsterRank.rank_table[1].base_price * 3;break;
+			case MonsterRank.RANK_COMMON			:	price = MonsterRank.rank_table[MonsterRank.ID_C].base_price;break;
+			case MonsterRank.RANK_UNCOMMON			:	price = MonsterRank.rank_table[MonsterRank.ID_C].base_price;break;
+			case MonsterRank.RANK_RARE				:	price = MonsterRank.rank_table[MonsterRank.ID_C].base_price * 2;break;
+			case MonsterRank.RANK_LEGEND			:	price = MonsterRank.rank_table[MonsterRank.ID_C].base_price * 3;break;
 		}
 		// Adds 10% of the rank price per level above 1, then multiplies by the stage. For example,
 		// price 100 at level 3 on stage 2 gives (100 + 20) * 2 = 240.

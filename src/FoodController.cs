@@ -75,13 +75,13 @@ public class FoodController : MonoBehaviour {
 		this.monster = monster;
 		// Rank ids 1 to 4 select a food type; any other id leaves eatableItem unset.
 		switch(monster.rank.rank_id) {
-		case 1:
+		case MonsterRank.RANK_COMMON:
 			eatableItem = new EatableItem(EatableItem.EatableItemTypes.FOOD_COMMON); break;
-		case 2:
+		case MonsterRank.RANK_UNCOMMON:
 			eatableItem = new EatableItem(EatableItem.EatableItemTypes.FOOD_UNCOMMON); break;
-		case 3:
+		case MonsterRank.RANK_RARE:
 			eatableItem = new EatableItem(EatableItem.EatableItemTypes.FOOD_RARE); break;
-		case 4:
+		case MonsterRank.RANK_LEGEND:
 			eatableItem = new EatableItem(EatableItem.EatableItemTypes.FOOD_LEGEND); break;
 		}
 		RefreshFoodButton();

@@ -60,16 +60,16 @@ public class GameConst
 			
 			switch (m.rank_id)
 			{
-			case 1:
+			case MonsterRank.RANK_COMMON:
 				s.c_monster_id_list.Add(i);
 				break;
-			case 2:
+			case MonsterRank.RANK_UNCOMMON:
 				s.u_monster_id_list.Add(i);
 				break;
-			case 3:
+			case MonsterRank.RANK_RARE:
 				s.r_monster_id_list.Add(i);
 				break;
-			case 4:
+			case MonsterRank.RANK_LEGEND:
 				s.l_monster_id_list.Add(i);
 				break;
 			default:

@@ -18,10 +18,10 @@ public class MonsterRank {
 	/// base prices, so changing a price here changes those rewards.
 	/// </summary>
 	public static readonly Dictionary<int,MonsterRank> rank_table = new Dictionary<int, MonsterRank>(){
-		{ID_C, new MonsterRank(1, 100, 1, SpecialOption.OPT_ID_00_NO_OPT)},
-		{ID_U, new MonsterRank(2, 200, 1, SpecialOption.OPT_ID_00_NO_OPT)},
-		{ID_R, new MonsterRank(3, 500, 2, SpecialOption.OPT_ID_00_NO_OPT)},
-		{ID_L, new MonsterRank(4, 1000, 3, SpecialOption.OPT_ID_00_NO_OPT)},
+		{ID_C, new MonsterRank(ID_C, 100, 1, SpecialOption.OPT_ID_00_NO_OPT)},
+		{ID_U, new MonsterRank(ID_U, 200, 1, SpecialOption.OPT_ID_00_NO_OPT)},
+		{ID_R, new MonsterRank(ID_R, 500, 2, SpecialOption.OPT_ID_00_NO_OPT)},
+		{ID_L, new MonsterRank(ID_L, 1000, 3, SpecialOption.OPT_ID_00_NO_OPT)},
 	};
 
 	public int rank_id ;
