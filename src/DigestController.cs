@@ -139,7 +139,7 @@ public class DigestController : MonoBehaviour {
 		if(eatableItem.Count > 0) {
 			// Id 2 selects the regular potion's eat animation clip and, on completion, makes it
 			// digest exactly one feed slot.
-			curr_digest_potion_id = 2;
+			curr_digest_potion_id = (int)EatableItem.EatableItemTypes.DIGEST_POTION;
 			
 			this.eatDialogBox.Init(this.eatableItem);
 			this.eatDialogBox.SetMessage(this.eatableItem.Description + " " + KpLang.Get("DO_YOU_WANT_TO_FEED"));
@@ -180,7 +180,7 @@ public class DigestController : MonoBehaviour {
 		KpUnityAdManager.WriteUnityAdPlayedTime(DateTime.Now);
 		// Id 7 marks the ad-rewarded super potion: it plays the super clip and fx, and on
 		// completion clears every remaining feed slot at once.
-		this.curr_digest_potion_id = 7;
+		this.curr_digest_potion_id = (int)EatableItem.EatableItemTypes.SUPER_DIGEST_POTION;
 		this.EatCurrDigestPotion(new EatableItem(EatableItem.EatableItemTypes.SUPER_DIGEST_POTION));
 	}
 
@@ -197,7 +197,7 @@ public class DigestController : MonoBehaviour {
 		this.eatAnimator.Play("eatable_item_" + this.curr_digest_potion_id);
 		
 		// - 소화제 타입에 따른 이빡한 fx 
-		if(this.curr_digest_potion_id == 7) {
+		if(this.curr_digest_potion_id == (int)EatableItem.EatableItemTypes.SUPER_DIGEST_POTION) {
 			this.superDigestFx.Play();
 		}
 	}
@@ -207,7 +207,7 @@ public class DigestController : MonoBehaviour {
 
 		// A regular potion removes one slot; any other id empties FeedCount entirely, e.g. 3 slots
 		// left become 0.
-		int count = (this.curr_digest_potion_id == 2 ? 1 : this.monster.FeedCount);
+		int count = (this.curr_digest_potion_id == (int)EatableItem.EatableItemTypes.DIGEST_POTION ? 1 : this.monster.FeedCount);
 
 		this.monster.FeedCount -= count;
 		// Restarting the digest clock here means the next slot drains a full cycle from now rather
