@@ -277,7 +277,7 @@ public class DigestController : MonoBehaviour {
 			Debug.Log("-> adjusted pass time is " + passTime + " sec.\n");
 
 			// 현재 시간에 비해 몇 칸이 소화되었어야 하는지 계산
-			var digestCount = (int) (passTime / digestTime);
+			var digestCount = passTime / digestTime;
 			Debug.Log("--> calculrated digest food count is " + digestCount + ".\n");
 
 			// - 몬스터 소화 실행
