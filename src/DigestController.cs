@@ -147,12 +147,12 @@ public class DigestController : MonoBehaviour {
 		}
 		// 없을 시 광고 동영상 시청 후 슈퍼 소화제 지급.
 		else {
-			int rState = KpUnityAdManager.UpdateUnityAdCoolTime();
-			if(rState > 0) {
+			int remainCoolTime = KpUnityAdManager.UpdateUnityAdCoolTime();
+			if(remainCoolTime > 0) {
 				this.eatDialogBox.Init(this.eatableItem);
 				this.eatDialogBox.UseNoButton(false);
 				this.eatDialogBox.SetTitle(KpLang.Get("UNITY_AD_TITLE"));
-				this.eatDialogBox.SetMessage(KpLang.Get("MINUTE_AFTER_CAN_WATCH_AD").Replace("_", KpExtendedInteger.ToTimeString(rState)));
+				this.eatDialogBox.SetMessage(KpLang.Get("MINUTE_AFTER_CAN_WATCH_AD").Replace("_", KpExtendedInteger.ToTimeString(remainCoolTime)));
 				this.eatDialogBox.Show();
 			}
 			else {

@@ -114,14 +114,14 @@ public class EvoController : MonoBehaviour {
 		}
 		// 먹을 수 있는 진화 포션이 없을 경우
 		else if (eatableItem.Count <= 0) {
-			int rState = KpUnityAdManager.UpdateUnityAdCoolTime ();
-			if (rState > 0) {
+			int remainCoolTime = KpUnityAdManager.UpdateUnityAdCoolTime ();
+			if (remainCoolTime > 0) {
 				// Init is called again here so the layout and No handler are reset before the
 				// cooldown message is shown.
 				this.eatDialogBox.Init (this.eatableItem);
 				this.eatDialogBox.UseNoButton (false);
 				this.eatDialogBox.SetTitle (KpLang.Get ("UNITY_AD_TITLE"));
-				this.eatDialogBox.SetMessage (KpLang.Get ("MINUTE_AFTER_CAN_WATCH_AD").Replace ("_", KpExtendedInteger.ToTimeString (rState)));
+				this.eatDialogBox.SetMessage (KpLang.Get ("MINUTE_AFTER_CAN_WATCH_AD").Replace ("_", KpExtendedInteger.ToTimeString (remainCoolTime)));
 				this.eatDialogBox.Show ();
 			} else {
 				this.eatDialogBox.Init (new EatableItem (EatableItem.EatableItemTypes.EVO_POTION));
