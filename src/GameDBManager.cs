@@ -52,9 +52,9 @@ public class GameDBManager
     {
         // Every user must own monster 1 so there is a pet to start with; it is given only when
         // none is owned.
-        if ( Monster.GetCaptureCount(1) <= 0 )
+        if ( Monster.GetCaptureCount(Monster.DEFAULT_PET_ID) <= 0 )
         {
-            Monster.SetCaptureCount(1,1);   // 펫 초기화에 사용되는 돌돌이 로드..
+            Monster.SetCaptureCount(Monster.DEFAULT_PET_ID,1);   // 펫 초기화에 사용되는 돌돌이 로드..
             KpLog.DEPRECATED_Info("- 기본 펫 용 돌돌이 1마리 증정됨.");
         }
     }
